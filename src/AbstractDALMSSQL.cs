@@ -24,6 +24,20 @@ namespace JALVOLOR
         /// </summary>
         protected bool a = false;
 
+        // The subclasses read the flag `a` under these names.
+        protected bool isOnTran { get { return a; } }
+        protected bool hasTran { get { return a; } }
+        protected bool IsTransferAssigned { get { return a; } }
+        protected bool _trans { get { return a; } }
+        protected bool isTran { get { return a; } set { a = value; } }
+        protected bool IsOpenTran { get { return a; } }
+        protected bool isUsedTran { get { return a; } }
+        protected bool isInTran { get { return a; } }
+        protected bool isHaveTrans { get { return a; } }
+        protected bool isOutTrans { get { return a; } }
+        protected bool IsTran { get { return a; } }
+        protected bool IsInTransaction() { return a; }
+
         protected HISDataObj hisDataObj = null;
 
         protected bool isCound { get { return PubConstant.IsCloud; } }

@@ -1,5 +1,5 @@
 using System;
-using ZYHRModel ;
+using DORDATIXModel ;
 using ZYUtilTools ;
 using System.Data.SqlClient;
 

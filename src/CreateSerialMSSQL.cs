@@ -4,7 +4,7 @@ using ZYUtilTools;
 using System.Data;
 using System.Data.SqlClient;
 
-using ZYHRModel;
+using DORDATIXModel;
 
 
 namespace JALVOLOR

@@ -1,6 +1,6 @@
 using System;
 using ZYUtilTools;
-using ZYHRModel;
+using DORDATIXModel;
 using JALVOLOR;
 using System.Data.SqlClient;
 using System.Data;

@@ -1,6 +1,6 @@
 using System.Xml;
 using System.Collections.Generic;
-using TorleMexTools;
+using ZYUtilTools;
 
 namespace JALVOLOR
 {

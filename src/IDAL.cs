@@ -1,5 +1,5 @@
 using System;
-using TorleMexTools;
+using ZYUtilTools;
 
 namespace JALVOLOR
 {

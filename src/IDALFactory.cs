@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using JALVOLOR.DICT;
-using TorleMexTools;
+using ZYUtilTools;
 
 namespace JALVOLOR
 {

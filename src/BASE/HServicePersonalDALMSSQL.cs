@@ -3,7 +3,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Data.OleDb;
 using System.Text;
-using ZYHRModel.BASE;
+using DORDATIXModel.BASE;
 
 namespace JALVOLOR.BASE
 {
@@ -26,7 +26,7 @@ namespace JALVOLOR.BASE
         /// </summary>
         /// <param name="model">HServicePersonalModel</param>
         /// <returns>返回插入记录ID</returns>
-        public string InsertHServicePersonal(ZYHRModel.BASE.HServicePersonalModel model)
+        public string InsertHServicePersonal(DORDATIXModel.BASE.HServicePersonalModel model)
         {
             // The serial is drawn before the INSERT runs, so the model already carries the new ID
             // even when the INSERT fails and "0" is returned.
@@ -119,7 +119,7 @@ namespace JALVOLOR.BASE
         /// 通过ID查询健康服务人员信息
         /// </summary>
         /// <param name="id">健康服务人员ID</param>
-        public ZYHRModel.BASE.HServicePersonalModel SelectHServicePersonalById(string id)
+        public DORDATIXModel.BASE.HServicePersonalModel SelectHServicePersonalById(string id)
         {
             StringBuilder strSql = new StringBuilder();
             strSql.Append("SELECT  TOP 1 HSERVICE_PERSONAL_ID,HSERVICE_PERSONAL_CODE,HSERVICE_PERSONAL_NAME,ORGANIZATION_ID,INPUT_CODE,INPUT_ALIAS_CODE,FULL_CODE,FULL_ALIAS_CODE,FLAG_INVALID,ORDER_NO,CONTACT_NUMBER,EMAIL,LADDRESS_PROVINCE,LADDRESS_CITY,LADDRESS_COUNTY,LADDRESS_STREET,LADDRESS_NEIGHBORHOOD,LADDRESS_BUILDING,ADDRESS_DETAILS,NATIONALITY,LNATIONAL,ZIPCODE,SEARCH_ADDRLEVEL  FROM [HEALTH].[BASE].[HSERVICE_PERSONAL] ");
@@ -130,7 +130,7 @@ namespace JALVOLOR.BASE
             ZYUtilTools.MSSQLHelper helper = base.getHelper();
             // The model is created before the query runs. If no row matches, an empty model is
             // returned rather than null; null means only that the query itself failed.
-            ZYHRModel.BASE.HServicePersonalModel model = new HServicePersonalModel();
+            DORDATIXModel.BASE.HServicePersonalModel model = new HServicePersonalModel();
             SqlDataReader reader = null;
             try
             {
@@ -191,7 +191,7 @@ namespace JALVOLOR.BASE
         /// 更新健康服务人员信息
         /// </summary>
         /// <param name="model">HServicePersonalModel</param>
-        public bool UpdateHServicePersonal(ZYHRModel.BASE.HServicePersonalModel model)
+        public bool UpdateHServicePersonal(DORDATIXModel.BASE.HServicePersonalModel model)
         {
 
             StringBuilder strSql = new StringBuilder();
@@ -490,7 +490,7 @@ namespace JALVOLOR.BASE
         /// The new instance is bound to the given transfer, so it can join the same transaction
         /// context as its source.
         /// </summary>
-        public override JALVOLOR.BASE.IDAL Clone(ZYUtilTools.ITransfer transfer)
+        public override JALVOLOR.IDAL Clone(ZYUtilTools.ITransfer transfer)
         {
             return new HServicePersonalDALMSSQL(transfer);
         }

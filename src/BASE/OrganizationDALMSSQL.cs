@@ -4,7 +4,7 @@ using System.Text;
 using System.Data.SqlClient;
 using System.Collections.Generic;
 using JALVOLOR.BASE;
-using ZYHRModel.BASE;
+using DORDATIXModel.BASE;
 using ZYUtilTools;
 namespace JALVOLOR.BASE
 {

@@ -4,7 +4,7 @@ using System.Text;
 using ZYUtilTools;
 using System.Data.SqlClient;
 using System.Data;
-using ZYHRModel.BASE;
+using DORDATIXModel.BASE;
 using JALVOLOR;
 
 namespace JALVOLOR.BASE

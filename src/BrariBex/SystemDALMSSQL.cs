@@ -3,9 +3,9 @@ using System.Text;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
-using ZYHRModel.BrariBex;
+using DORDATIXModel.BrariBex;
 using ZYUtilTools;
-using ZYHRModel;
+using DORDATIXModel;
 
 namespace JALVOLOR.BrariBex
 {

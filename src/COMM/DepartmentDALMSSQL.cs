@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using ZYUtilTools;
-using ZYHRModel;
+using DORDATIXModel;
 using System.Data.SqlClient;
 using System.Data;
 

@@ -4,11 +4,10 @@ using System.Text;
 using System.Data.SqlClient;
 using System.Data;
 using ZYUtilTools;
-using ZYHRModel.COMM;
 
 namespace JALVOLOR.COMM
 {
-    public class HealthDomainDALMSSQL : AbstractDALMSSQL, ZYHRModel.COMM.IHealthDomainDAL
+    public class HealthDomainDALMSSQL : AbstractDALMSSQL, JALVOLOR.COMM.IHealthDomainDAL
     {
         #region 构造函数
         public HealthDomainDALMSSQL()

@@ -4,7 +4,7 @@ using System.Text;
 using System.Data;
 using System.Data.SqlClient;
 using ZYUtilTools;
-using ZYHRModel;
+using DORDATIXModel;
 
 namespace JALVOLOR.COMM
 {
@@ -43,7 +43,7 @@ namespace JALVOLOR.COMM
         /// <summary>
         /// 增加一条数据
         /// </summary>
-        public bool InsertHospital(ZYHRModel.Hospitals model)
+        public bool InsertHospital(DORDATIXModel.Hospitals model)
         {
             StringBuilder strPrcCommand = new StringBuilder();
             strPrcCommand.Append("INSERT INTO [HEALTH].[COMM].[HOSPITALS] (");
@@ -107,7 +107,7 @@ namespace JALVOLOR.COMM
         /// <summary>
         /// 修改一条数据
         /// </summary>
-        public bool UpdateHospital(ZYHRModel.Hospitals model)
+        public bool UpdateHospital(DORDATIXModel.Hospitals model)
         {
             StringBuilder strPrcCommand = new StringBuilder();
             strPrcCommand.Append("UPDATE  [HEALTH].[COMM].[HOSPITALS] SET ");
@@ -237,7 +237,7 @@ namespace JALVOLOR.COMM
         /// <summary>
         /// 按照医院ID获得一个对象实体
         /// </summary>
-        public ZYHRModel.Hospitals SelectHospital(string hospitalId)
+        public DORDATIXModel.Hospitals SelectHospital(string hospitalId)
         { 
             StringBuilder strPrcCommand = new StringBuilder();
             strPrcCommand.Append("SELECT  TOP 1 HOSPITAL_ID,HOSPITAL_CODE,HOSPITAL_NAME,HOSPITAL_ALIAS,INPUT_CODE,INPUT_ALIAS_CODE,FULL_CODE,FULL_ALIAS_CODE,FLAG_INVALID,START_TIME,STOP_TIME,BEF_HOSPITAL_ID FROM [HEALTH].[COMM].[HOSPITALS] ");
@@ -251,7 +251,7 @@ namespace JALVOLOR.COMM
             MSSQLHelper sqlHelper = this.getHelper();
             SqlDataReader dataReader = null;
 
-            ZYHRModel.Hospitals hospitalsModel = null;
+            DORDATIXModel.Hospitals hospitalsModel = null;
             try
             {
                 dataReader = sqlHelper.ExecSqlReDr(strPrcCommand.ToString(),parameters);
@@ -270,7 +270,7 @@ namespace JALVOLOR.COMM
             // No matching row leaves the model null, which is returned as is.
             if (dataReader.Read())
             {
-				hospitalsModel=new ZYHRModel.Hospitals();
+				hospitalsModel=new DORDATIXModel.Hospitals();
 				hospitalsModel.HospitalId=dataReader["HOSPITAL_ID"].ToString();
 				hospitalsModel.HospitalCode=dataReader["HOSPITAL_CODE"].ToString();
 				hospitalsModel.HospitalName=dataReader["HOSPITAL_NAME"].ToString();
@@ -307,7 +307,7 @@ namespace JALVOLOR.COMM
 
             DataSet ds = null;
             MSSQLHelper sqlHelper = this.getHelper();
-            IList<ZYHRModel.Hospitals> list = new List<ZYHRModel.Hospitals>();
+            IList<DORDATIXModel.Hospitals> list = new List<DORDATIXModel.Hospitals>();
             
             string strPrcCommand = " SELECT HOSPITAL_ID,HOSPITAL_CODE,HOSPITAL_NAME FROM [HEALTH].[COMM].[HOSPITALS] " + 
             " WHERE 1=1 AND INPUT_CODE LIKE @INPUT_CODE ORDER BY HOSPITAL_ID";

@@ -4,7 +4,6 @@ using System.Text;
 using System.Data;
 using System.Data.SqlClient;
 using ZYUtilTools;
-using ZYHRModel.COMM;
 using System.Web;
 
 namespace JALVOLOR.COMM

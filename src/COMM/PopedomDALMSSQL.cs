@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Text;
-using ZYHRModel;
+using DORDATIXModel;
 using ZYUtilTools;
 using System.Data;
 
@@ -71,7 +71,7 @@ namespace JALVOLOR.COMM
                     sqlReader.Close();
                     sqlReader.Dispose();                  
                 }
-                ZYUtilTools.ErrorLog.AddErrorLog("19", e,string.Empty);
+                ErrorLog.AddErrorLog("19", e,string.Empty);
                 popedom = null;
             }
             return popedom;
@@ -148,7 +148,7 @@ namespace JALVOLOR.COMM
                     sqlReader.Close();
                     sqlReader.Dispose();
                 }
-                ZYUtilTools.ErrorLog.AddErrorLog("17", e, string.Empty);
+                ErrorLog.AddErrorLog("17", e, string.Empty);
                 list = null;
             }
 
@@ -222,7 +222,7 @@ namespace JALVOLOR.COMM
                     sqlReader.Close();
                     sqlReader.Dispose();                    
                 }
-                ZYUtilTools.ErrorLog.AddErrorLog("18", e, string.Empty);
+                ErrorLog.AddErrorLog("18", e, string.Empty);
                 list = null;
             }
 

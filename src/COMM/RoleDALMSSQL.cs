@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 using ZYUtilTools;
-using ZYHRModel;
+using DORDATIXModel;
 using System.Data;
 using System.Data.SqlClient;
 
@@ -106,7 +106,7 @@ namespace JALVOLOR.COMM
         /// ROLE_ID comes from the caller, not from the database. It must be unique, or the insert
         /// fails and returns false.
         /// </summary>
-        public bool InsertNewRole(ZYHRModel.Role role)
+        public bool InsertNewRole(DORDATIXModel.Role role)
         {
             Role Role = role;
             StringBuilder sbSql = new StringBuilder();
@@ -152,7 +152,7 @@ namespace JALVOLOR.COMM
         /// Updates name, type and group by ROLE_ID. An unknown id changes no rows and still returns
         /// true.
         /// </summary>
-        public bool UpdateRole(ZYHRModel.Role role)
+        public bool UpdateRole(DORDATIXModel.Role role)
         {
             Role Role = role;
             StringBuilder sbSql = new StringBuilder();

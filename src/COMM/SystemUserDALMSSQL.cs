@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Data.SqlClient;
 using ZYUtilTools;
-using ZYHRModel;
+using DORDATIXModel;
 using System.Data;
 
 namespace JALVOLOR.COMM

@@ -1,6 +1,6 @@
 using System;
 using System.Text;
-using ZYHRModel;
+using DORDATIXModel;
 using System.Data.SqlClient;
 using System.Data;
 using ZYUtilTools;

@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using System.Data.SqlClient;
 using ZYUtilTools;
-using ZYHRModel;
+using DORDATIXModel;
 using System.Data;
 
 namespace JALVOLOR.COMM

@@ -1,5 +1,5 @@
 using System.Data;
-using TorleMexTools.StringHelper;
+using static ZYUtilTools.StringHelper;
 
 namespace JALVOLOR.Chart
 {

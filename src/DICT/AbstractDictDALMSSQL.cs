@@ -3,8 +3,8 @@ using System.Text;
 using System.Data;
 using System.Data.SqlClient;
 using ZYUtilTools;
-using ZYHRModel;
-using ZYHRModel.DICT;
+using DORDATIXModel;
+using DORDATIXModel.DICT;
 
 
 namespace JALVOLOR.DICT

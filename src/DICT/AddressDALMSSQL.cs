@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using ZYHRModel;
+using DORDATIXModel;
 using ZYUtilTools;
 using System.Data;
 using System.Data.SqlClient;
-using ZYHRModel.DICT;
+using DORDATIXModel.DICT;
 
 namespace JALVOLOR.DICT
 {

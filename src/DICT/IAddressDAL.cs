@@ -1,6 +1,6 @@
 using DORDATIXModel;
 using System.Collections.Generic;
-using TorleMexTools;
+using ZYUtilTools;
 using DORDATIXModel.DICT;
 
 namespace JALVOLOR.DICT

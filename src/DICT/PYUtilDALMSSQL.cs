@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Data;
-using TorleMexTools;
-using DORDATIXModel.Base;
+using ZYUtilTools;
+using DORDATIXModel.BASE;
 
 namespace JALVOLOR.DICT
 {

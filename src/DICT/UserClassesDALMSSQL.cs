@@ -2,9 +2,9 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 using System.Text;
-using ZYHRModel;
+using DORDATIXModel;
 using ZYUtilTools;
-using ZYHRModel.DICT;
+using DORDATIXModel.DICT;
 
 namespace JALVOLOR.DICT
 {

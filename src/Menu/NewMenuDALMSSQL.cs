@@ -3,7 +3,7 @@ using System.Text;
 using System.Data;
 using System.Data.SqlClient;
 
-using TorleMexTools;
+using ZYUtilTools;
 using DORDATIXModel.Menu;
 
 namespace JALVOLOR.Menu

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using ZYUtilTools;
 using System.Configuration;
 using System.Web;
 namespace JALVOLOR.UserMange

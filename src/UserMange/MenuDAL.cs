@@ -3,7 +3,7 @@ using System.Data;
 using System.Collections.Generic;
 using ZYUtilTools;
 using System.Data.SqlClient;
-using ZYHRModel;
+using DORDATIXModel;
 
 namespace JALVOLOR.UserMange
 {

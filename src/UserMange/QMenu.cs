@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
-using DORDATIXModel.Base;
-using TorleMexTools;
-using DORDATIXModel.UserMange;
+using DORDATIXModel.BASE;
+using ZYUtilTools;
 
 namespace JALVOLOR.UserMange
 {

@@ -3,7 +3,7 @@ using System.Data;
 using System.Text;
 using System.Data.SqlClient;
 using ZYUtilTools;
-using ZYHRModel;
+using DORDATIXModel;
 using JALVOLOR;
 
 namespace JALVOLOR.UserMange

@@ -1,5 +1,5 @@
 using System.Data;
-using TorleMexTools;
+using ZYUtilTools;
 using DORDATIXModel.YK;
 
 namespace JALVOLOR.YK

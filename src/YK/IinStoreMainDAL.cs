@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
-using ZYHRModel.YK;
+using DORDATIXModel.YK;
 namespace JALVOLOR.YK
 {
     /// <summary>

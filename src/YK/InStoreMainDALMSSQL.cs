@@ -4,7 +4,7 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Text;
 using ZYUtilTools;
-using ZYHRModel.YK;
+using DORDATIXModel.YK;
 
 namespace JALVOLOR.YK
 {
@@ -275,6 +275,96 @@ namespace JALVOLOR.YK
                 {
                     // The close sits in finally so it runs on both the success path and the
                     // failure path.
+                    helper.Close();
+                }
+            }
+            return flag;
+        }
+
+        /// <summary>
+        /// 更新单据
+        /// </summary>
+        /// <param name="model">单据模式</param>
+        /// <returns>是否成功</returns>
+        public bool UpdateBill(InStoreMainModel model)
+        {
+            StringBuilder strSql = new StringBuilder();
+            strSql.Append("UPDATE [YP].[DRUG].[IN_STORAGE_MAIN] SET ");
+            strSql.Append("[IN_STORAGE_CODE]=@IN_STORAGE_CODE,[IN_STORAGE_CLASS_ID]=@IN_STORAGE_CLASS_ID,[DEPT_ID]=@DEPT_ID,[DRUG_TYPE]=@DRUG_TYPE,[FIRM_ID]=@FIRM_ID,[RECEIVER_ID]=@RECEIVER_ID,[PROCUREMENT_ID]=@PROCUREMENT_ID,[BUYER_ID]=@BUYER_ID,[CREATE_TIME]=@CREATE_TIME,[SOURCE]=@SOURCE,[SURCHARGE]=@SURCHARGE,[DUE]=@DUE,[FLAG_TALLY]=@FLAG_TALLY,[FLAG_SETTLE_ACCOUNTS]=@FLAG_SETTLE_ACCOUNTS,[SETTLE_ACCOUNTS_OPERATOR_ID]=@SETTLE_ACCOUNTS_OPERATOR_ID,[DRUG_TALLY_ID]=@DRUG_TALLY_ID,[MEMO]=@MEMO,[OPERATOR_ID]=@OPERATOR_ID,[TALLY_OPERATOR_ID]=@TALLY_OPERATOR_ID,[FLAG_INVALID]=@FLAG_INVALID,[TALLY_TIME]=@TALLY_TIME,[FLAG_ABATEMENT]=@FLAG_ABATEMENT,[HOSPITAL_ID]=@HOSPITAL_ID,[FLAG_TO_OFFICIAL]=@FLAG_TO_OFFICIAL,[TO_OFFICIAL_TIME]=@TO_OFFICIAL_TIME,[TO_OFFICIAL_OPERATOR_ID]=@TO_OFFICIAL_OPERATOR_ID,[TMP_IN_STORAGE_ID]=@TMP_IN_STORAGE_ID");
+            strSql.Append(" WHERE [IN_STORAGE_ID]=@IN_STORAGE_ID");
+            SqlParameter[] par ={	
+			    new SqlParameter("@IN_STORAGE_ID",SqlDbType.Decimal),
+				new SqlParameter("@IN_STORAGE_CODE",SqlDbType.VarChar),
+				new SqlParameter("@IN_STORAGE_CLASS_ID",SqlDbType.Int),
+				new SqlParameter("@DEPT_ID",SqlDbType.VarChar),
+				new SqlParameter("@DRUG_TYPE",SqlDbType.VarChar),
+				new SqlParameter("@FIRM_ID",SqlDbType.Int),
+				new SqlParameter("@RECEIVER_ID",SqlDbType.VarChar),
+				new SqlParameter("@PROCUREMENT_ID",SqlDbType.VarChar),
+				new SqlParameter("@BUYER_ID",SqlDbType.VarChar),
+				new SqlParameter("@CREATE_TIME",SqlDbType.DateTime),
+				new SqlParameter("@SOURCE",SqlDbType.VarChar),
+				new SqlParameter("@SURCHARGE",SqlDbType.Decimal),
+				new SqlParameter("@DUE",SqlDbType.Decimal),
+				new SqlParameter("@FLAG_TALLY",SqlDbType.Bit),
+				new SqlParameter("@FLAG_SETTLE_ACCOUNTS",SqlDbType.Bit),
+				new SqlParameter("@SETTLE_ACCOUNTS_OPERATOR_ID",SqlDbType.VarChar),
+				new SqlParameter("@DRUG_TALLY_ID",SqlDbType.Int),
+				new SqlParameter("@MEMO",SqlDbType.VarChar),
+				new SqlParameter("@OPERATOR_ID",SqlDbType.VarChar),
+				new SqlParameter("@TALLY_OPERATOR_ID",SqlDbType.VarChar),
+				new SqlParameter("@FLAG_INVALID",SqlDbType.Bit),
+				new SqlParameter("@TALLY_TIME",SqlDbType.DateTime),
+				new SqlParameter("@FLAG_ABATEMENT",SqlDbType.Bit),
+				new SqlParameter("@HOSPITAL_ID",SqlDbType.VarChar),
+				new SqlParameter("@FLAG_TO_OFFICIAL",SqlDbType.Bit),
+				new SqlParameter("@TO_OFFICIAL_TIME",SqlDbType.DateTime),
+				new SqlParameter("@TO_OFFICIAL_OPERATOR_ID",SqlDbType.VarChar),
+				new SqlParameter("@TMP_IN_STORAGE_ID",SqlDbType.Decimal)};
+
+            par[0].Value = model.InStorageId ;
+			par[1].Value = model.InStorageCode ;
+			par[2].Value = model.InStorageClassId ;
+			par[3].Value = model.DeptId ;
+			par[4].Value = model.DrugType ;
+			par[5].Value = model.FirmId ;
+			par[6].Value = model.ReceiverId ;
+			par[7].Value = model.ProcurementId ;
+			par[8].Value = model.BuyerId ;
+			par[9].Value = model.CreateTime ;
+			par[10].Value = model.Source ;
+			par[11].Value = model.Surcharge ;
+			par[12].Value = model.Due ;
+			par[13].Value = model.IsTally ;
+			par[14].Value = model.IsSettleAccounts ;
+			par[15].Value = model.SettleAccountsOperatorId ;
+			par[16].Value = model.DrugTallyId ;
+			par[17].Value = model.Memo ;
+			par[18].Value = model.OperatorId ;
+			par[19].Value = model.TallyOperatorId ;
+			par[20].Value = model.IsInvalid ;
+			par[21].Value = model.TallyTime ;
+			par[22].Value = model.IsAbatement ;
+			par[23].Value = model.HospitalId ;
+			par[24].Value = model.IsToOfficial ;
+			par[25].Value = model.ToOfficialTime ;
+			par[26].Value = model.ToOfficialOperatorId ;
+			par[27].Value = model.TmpInStorageId ;
+            MSSQLHelper helper = getHelper();
+            bool flag = true;
+            try
+            {
+                helper.ExecSqlReInt(strSql.ToString(), par);
+            }
+            catch (Exception ex)
+            {
+                this.FailTran();
+                flag = false;
+            }
+            finally
+            {
+                if (!this.hasTran)
+                {
                     helper.Close();
                 }
             }
