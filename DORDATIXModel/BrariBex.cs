@@ -25,5 +25,8 @@ namespace DORDATIXModel.BrariBex
 
     public class RoleSystem
     {
+        public int RoleId { get; set; }
+
+        public decimal SysId { get; set; }
     }
 }

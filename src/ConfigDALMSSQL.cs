@@ -71,7 +71,7 @@ namespace JALVOLOR
             string sql = "SELECT VALUE FROM [HEALTH].[HEALTH]." + tableName + " WHERE CONFIG_NAME = @NAME";
 
             SqlParameter[] sqlparams = {
-									   new SqlParameter("@NAME",SqlDbType.Xml)
+									   new SqlParameter("@NAME",SqlDbType.VarChar)
 			
 									   };
 

@@ -133,6 +133,7 @@ namespace JALVOLOR
 
         public static void AddDictToStore()
         {
+            AddNewDict(HisDictType.UserClasses, new UserClassesDALMSSQL());
         }
 
         /// <summary>
@@ -157,6 +158,16 @@ namespace JALVOLOR
             AddNewClass<JALVOLOR.Menu.IMenuDAL>(new JALVOLOR.Menu.MenuDALMSSQL());
             AddNewClass<JALVOLOR.Chart.IChartDAL>(new JALVOLOR.Chart.ChartDALMSSQL());
             AddNewClass<JALVOLOR.Menu.INewMenuDAL>(new JALVOLOR.Menu.NewMenuDALMSSQL());
+            AddNewClass<IEventDAL>(new EventDALMSSQL());
+            AddNewClass<JALVOLOR.COMM.IWorkStationDAL>(new JALVOLOR.COMM.WorkStationDALMSSQL());
+            AddNewClass<JALVOLOR.COMM.IOperateCommDAL>(new JALVOLOR.COMM.OperateCommDALMSSQL());
+            AddNewClass<JALVOLOR.BASE.IHealthDomainDAL>(new JALVOLOR.BASE.HealthDomainDALMSSQL());
+            AddNewClass<JALVOLOR.BASE.IOrganizationDAL>(new JALVOLOR.BASE.OrganizationDALMSSQL());
+            AddNewClass<JALVOLOR.BASE.IOrganizationTypeDAL>(new JALVOLOR.BASE.OrganizationTypeDALMSSQL());
+            AddNewClass<JALVOLOR.BASE.IHServicePersonalDAL>(new JALVOLOR.BASE.HServicePersonalDALMSSQL());
+            AddNewClass<JALVOLOR.DICT.IAddressDAL>(new JALVOLOR.DICT.AddressDALMSSQL());
+            AddNewClass<JALVOLOR.YK.IInStoreMainDAL>(new JALVOLOR.YK.InStoreMainDALMSSQL());
+            AddNewClass<JALVOLOR.YK.IInStoreDetailDAL>(new JALVOLOR.YK.InStoreDetailDALMSSQL());
             
         }
 

@@ -250,7 +250,14 @@ namespace JALVOLOR.BrariBex
         /// <returns>成功为true,失败为false。</returns>
         public bool InsertRelationshipRoleSystem(RoleSystem roleSystem)
         {
-            return true;
+            string strSql = "INSERT INTO [HEALTH].[COMM].[ROLES_VS_SYS] ([ROLE_ID],[SYS_ID]) VALUES (@ROLE_ID,@SYS_ID)";
+            SqlParameter[] parameters = {
+					new SqlParameter("@ROLE_ID", SqlDbType.Int,4),
+					new SqlParameter("@SYS_ID", SqlDbType.Decimal,5)
+			};
+            parameters[0].Value = roleSystem.RoleId;
+            parameters[1].Value = roleSystem.SysId;
+            return execRelationshipRoleSystem(strSql, parameters, "97");
         }
         /// <summary>
         /// 删除用户角色ID和“系统信息”的对照关系
@@ -259,7 +266,34 @@ namespace JALVOLOR.BrariBex
         /// <returns>成功为true,失败为false。</returns>
         public bool DeleteRelationshipRoleSystem(decimal roleSysid)
         {
-            return true;
+            string strSql = "DELETE FROM [HEALTH].[COMM].[ROLES_VS_SYS] WHERE ROLE_SYS_ID=@ROLE_SYS_ID";
+            SqlParameter[] parameters = { new SqlParameter("@ROLE_SYS_ID", SqlDbType.Decimal,5) };
+            parameters[0].Value = roleSysid;
+            return execRelationshipRoleSystem(strSql, parameters, "98");
+        }
+
+        private bool execRelationshipRoleSystem(string strSql, SqlParameter[] parameters, string errorId)
+        {
+            MSSQLHelper helper = getHelper();
+            bool isSuccessed = true;
+            try
+            {
+                helper.ExecSqlReInt(strSql, parameters);
+            }
+            catch (Exception ex)
+            {
+                isSuccessed = false;
+                ErrorLog.AddErrorLog(errorId, ex, "SystemDALMSSQL");
+                FailTran();
+            }
+            finally
+            {
+                if (!isTran)
+                {
+                    helper.Close();
+                }
+            }
+            return isSuccessed;
         }
 
 

@@ -75,7 +75,7 @@ namespace JALVOLOR.COMM
             }
             finally
             {
-                if (this.isOutTrans)
+                if (this.isOutTrans == false)
                 {
                     helper.Close();
                 }

@@ -212,8 +212,8 @@ namespace JALVOLOR.UserMange
 					                    new SqlParameter("@ROLE_SYS_ID", SqlDbType.Decimal),
 					                    new SqlParameter("@SYS_ID", SqlDbType.Decimal)
                                   }; 
-            // These values travel as Decimal, so RoleSysId must parse as a number.
-            parameters2[0].Value = RoleSysId;
+            // These values travel as Decimal, so RoleVsSysId and RoleSysId must parse as numbers.
+            parameters2[0].Value = RoleVsSysId;
             parameters2[1].Value = RoleSysId;
             try
             {
