@@ -74,6 +74,20 @@ namespace JALVOLOR.Tests
             }
         }
 
+        /// <summary>
+        /// Gives every string left null an empty value and every date a real one: SqlClient leaves out a
+        /// parameter whose value is null, and SQL Server refuses dates before 1753.
+        /// </summary>
+        protected static T Filled<T>(T model)
+        {
+            foreach (System.Reflection.PropertyInfo property in typeof(T).GetProperties())
+            {
+                if (property.PropertyType == typeof(string) && property.GetValue(model) == null) property.SetValue(model, "");
+                if (property.PropertyType == typeof(DateTime) && (DateTime)property.GetValue(model) == default(DateTime)) property.SetValue(model, new DateTime(2000, 1, 1));
+            }
+            return model;
+        }
+
         static int unique;
 
         /// <summary>A value no other test uses.</summary>
