@@ -82,14 +82,14 @@ namespace JALVOLOR.Tests
                 UserId = userId, UserCode = "D" + userId, UserName = "赵医生", Password = "p", InputCode = "ZYS" + userId, FullCode = "ZHAOYISHENG",
                 BlackPic = new byte[0], RedPic = new byte[0]
             })));
-            Department dept = Filled(new Department { DeptCode = Unique("K"), DeptName = "内科", InputCode = "NK", HospitalId = "1", IsRegister = true });
-            Assert.True(Factory.GetDALInstance<IDepartmentDAL>().InsertDepartment(dept));
-            Exec("INSERT INTO [HEALTH].[COMM].[DRUG_STORE_DEPTS] (DEPT_ID, FLAG_INVALID, ORDER_NO) VALUES ('" + dept.DeptId + "', 0, 1)");
+            // The library files every system user under department "0".
+            Exec("INSERT INTO [HEALTH].[COMM].[DEPTS] (DEPT_ID, DEPT_NAME, FLAG_INVALID) VALUES ('0', '内科', 0)");
+            Exec("INSERT INTO [HEALTH].[COMM].[DRUG_STORE_DEPTS] (DEPT_ID, FLAG_INVALID, ORDER_NO) VALUES ('0', 0, 1)");
 
             ISystemUserDAL dal = Factory.GetDALInstance<ISystemUserDAL>();
             SystemUser model = Filled(new SystemUser
             {
-                UserId = userId, DeptId = dept.DeptId, IsPrescribe = true, IsRegister = true, RoleId = 3, HospitalId = "1",
+                UserId = userId, DeptId = "5", IsPrescribe = true, IsRegister = true, RoleId = 3, HospitalId = "1",
                 StartTime = new DateTime(2020, 1, 1), StopTime = new DateTime(2030, 1, 1)
             });
             Assert.True(dal.InsertNewSystemUser(model));
@@ -97,7 +97,7 @@ namespace JALVOLOR.Tests
             Assert.Equal(userId, read.UserId);
             Assert.Equal("0", read.DeptId);
             Assert.Equal(model.UserSysId, dal.SelectSystemUserByUserId(userId).Single().UserSysId);
-            Assert.Equal(dept.DeptId, dal.SelectSystemUserDsByUserId(userId).Tables[0].Rows.Cast<DataRow>().Single()["DEPT_ID"]);
+            Assert.Equal("0", dal.SelectSystemUserDsByUserId(userId).Tables[0].Rows.Cast<DataRow>().Single()["DEPT_ID"]);
 
             model.RoleId = 4;
             model.IsOperation = true;
@@ -109,7 +109,7 @@ namespace JALVOLOR.Tests
 
             Assert.Equal("内科", dal.SelectRegisterDoctorByInputCode("ZYS" + userId).Tables[0].Rows.Cast<DataRow>().Single()["部门"]);
             Assert.Equal(model.UserSysId, dal.SelectPrescribeDoctorByInputCode("zys" + userId).Tables[0].Rows[0]["职工系统ID"]);
-            Assert.Equal(1, dal.SelectPrescribeDoctorByInputCodeDeptID("ZYS" + userId, dept.DeptId).Tables[0].Rows.Count);
+            Assert.Equal(1, dal.SelectPrescribeDoctorByInputCodeDeptID("ZYS" + userId, "0").Tables[0].Rows.Count);
             Assert.Equal(0, dal.SelectPrescribeDoctorByInputCodeDeptID("ZYS" + userId, "-1").Tables[0].Rows.Count);
             Assert.Equal(model.UserSysId, dal.SelectDrugOperator("ZYS" + userId).Tables[0].Rows[0]["USER_SYS_ID"]);
         }
