@@ -100,7 +100,7 @@ namespace JALVOLOR.Tests
             Assert.Null(Scalar("SELECT ROLE_SYS_ID FROM [HEALTH].[COMM].[ROLES_VS_SYS] WHERE ROLE_ID = 20"));
 
             Assert.Equal(Convert.ToInt32(Scalar("SELECT COUNT(*) FROM [HEALTH].[COMM].[SYSTEMS]")), dal.GetSystemRowsCount());
-            DataTable page = dal.GetSystemsDataSetByPage("SYS_ID > 200", 2, 1).Tables[0];
+            DataTable page = dal.GetSystemsDataSetByPage("SYS_ID BETWEEN 201 AND 203", 2, 1).Tables[0];
             Assert.Equal(new[] { 201m, 202m }, page.Rows.Cast<DataRow>().Select(r => Convert.ToDecimal(r["SYS_ID"])));
         }
     }
