@@ -197,6 +197,74 @@ namespace JALVOLOR.YK
             strSql.Append("[DETAIL_ID],[DRUG_ID],[IN_STORAGE_ID],[BATCH_NUMBER],[PACKAGE_SPEC],[EXPIRE_DATE],[PURCHASE_PRICE],[TRADE_PRICE],[RETAIL_PRICE],[PRODUCING_AREA_ID],[FIRM_ID],[INVALID_CODE],[QUANTITY],[ORDER_NO],[DISCOUNT],[PACKAGE_UNIT_ID],[SUB_PACKAGE_1],[SUB_PACKAGE_UNITS_ID_1],[SUB_PACKAGE_SPEC_1],[SUB_PACKAGE_2],[SUB_PACKAGE_UNITS_ID_2],[SUB_PACKAGE_SPEC_2],[DRUG_SHELF_ID],[APPROVAL_NO],[AMOUNT_PER_PACKAGE],[ABATEMENT_FROM_ID],[PurchasePrice2],[RetailPrice2],[CUR_STOCK_DETAIL],[CUR_STOCK_FIRM],[CUR_STOCK_SPEC]");
             strSql.Append(") VALUES (");
             strSql.Append("@DETAIL_ID,@DRUG_ID,@IN_STORAGE_ID,@BATCH_NUMBER,@PACKAGE_SPEC,@EXPIRE_DATE,@PURCHASE_PRICE,@TRADE_PRICE,@RETAIL_PRICE,@PRODUCING_AREA_ID,@FIRM_ID,@INVALID_CODE,@QUANTITY,@ORDER_NO,@DISCOUNT,@PACKAGE_UNIT_ID,@SUB_PACKAGE_1,@SUB_PACKAGE_UNITS_ID_1,@SUB_PACKAGE_SPEC_1,@SUB_PACKAGE_2,@SUB_PACKAGE_UNITS_ID_2,@SUB_PACKAGE_SPEC_2,@DRUG_SHELF_ID,@APPROVAL_NO,@AMOUNT_PER_PACKAGE,@ABATEMENT_FROM_ID,@PurchasePrice2,@RetailPrice2,@CUR_STOCK_DETAIL,@CUR_STOCK_FIRM,@CUR_STOCK_SPEC)");
+            SqlParameter[] parameters = billParameters(model);
+
+            MSSQLHelper helper = getHelper();
+            bool result = true;
+            try
+            {
+                // The affected row count is ignored; success means only that no exception was
+                // thrown.
+                helper.ExecSqlReInt(strSql.ToString(), parameters);
+            }
+            catch (Exception)
+            {
+                // Tells the shared transfer that this step failed, so a surrounding transaction
+                // can be rolled back; the error itself is dropped.
+                FailTran();
+                result = false;
+            }
+            finally
+            {
+                // The finally block runs on success and failure alike, so a standalone connection
+                // is always closed before returning.
+                if (!IsTransferAssigned)
+                {
+                    helper.Close();
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// 更新单据
+        /// </summary>
+        /// <param name="model">单据模式</param>
+        /// <returns>是否成功</returns>
+        public bool UpdateBill(InStoreDetailModel model)
+        {
+            StringBuilder strSql = new StringBuilder();
+            strSql.Append("UPDATE [YP].[DRUG].[IN_STORAGE_DETAIL] SET ");
+            strSql.Append("[DRUG_ID]=@DRUG_ID,[IN_STORAGE_ID]=@IN_STORAGE_ID,[BATCH_NUMBER]=@BATCH_NUMBER,[PACKAGE_SPEC]=@PACKAGE_SPEC,[EXPIRE_DATE]=@EXPIRE_DATE,[PURCHASE_PRICE]=@PURCHASE_PRICE,[TRADE_PRICE]=@TRADE_PRICE,[RETAIL_PRICE]=@RETAIL_PRICE,[PRODUCING_AREA_ID]=@PRODUCING_AREA_ID,[FIRM_ID]=@FIRM_ID,[INVALID_CODE]=@INVALID_CODE,[QUANTITY]=@QUANTITY,[ORDER_NO]=@ORDER_NO,[DISCOUNT]=@DISCOUNT,[PACKAGE_UNIT_ID]=@PACKAGE_UNIT_ID,[SUB_PACKAGE_1]=@SUB_PACKAGE_1,[SUB_PACKAGE_UNITS_ID_1]=@SUB_PACKAGE_UNITS_ID_1,[SUB_PACKAGE_SPEC_1]=@SUB_PACKAGE_SPEC_1,[SUB_PACKAGE_2]=@SUB_PACKAGE_2,[SUB_PACKAGE_UNITS_ID_2]=@SUB_PACKAGE_UNITS_ID_2,[SUB_PACKAGE_SPEC_2]=@SUB_PACKAGE_SPEC_2,[DRUG_SHELF_ID]=@DRUG_SHELF_ID,[APPROVAL_NO]=@APPROVAL_NO,[AMOUNT_PER_PACKAGE]=@AMOUNT_PER_PACKAGE,[ABATEMENT_FROM_ID]=@ABATEMENT_FROM_ID,[PurchasePrice2]=@PurchasePrice2,[RetailPrice2]=@RetailPrice2,[CUR_STOCK_DETAIL]=@CUR_STOCK_DETAIL,[CUR_STOCK_FIRM]=@CUR_STOCK_FIRM,[CUR_STOCK_SPEC]=@CUR_STOCK_SPEC");
+            strSql.Append(" WHERE [DETAIL_ID]=@DETAIL_ID");
+            SqlParameter[] parameters = billParameters(model);
+
+            MSSQLHelper helper = getHelper();
+            bool result = true;
+            try
+            {
+                helper.ExecSqlReInt(strSql.ToString(), parameters);
+            }
+            catch (Exception)
+            {
+                FailTran();
+                result = false;
+            }
+            finally
+            {
+                if (!IsTransferAssigned)
+                {
+                    helper.Close();
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// 单据的参数，插入和更新共用
+        /// </summary>
+        private static SqlParameter[] billParameters(InStoreDetailModel model)
+        {
             SqlParameter[] parameters ={
 					new SqlParameter("@DETAIL_ID", SqlDbType.Decimal),
 					new SqlParameter("@DRUG_ID", SqlDbType.Decimal),
@@ -264,128 +332,7 @@ namespace JALVOLOR.YK
             parameters[28].Value = model.CurStockDetail;
             parameters[29].Value = model.CurStockFirm;
             parameters[30].Value = model.CurStockSpec;
-
-            MSSQLHelper helper = getHelper();
-            bool result = true;
-            try
-            {
-                // The affected row count is ignored; success means only that no exception was
-                // thrown.
-                helper.ExecSqlReInt(strSql.ToString(), parameters);
-            }
-            catch (Exception)
-            {
-                // Tells the shared transfer that this step failed, so a surrounding transaction
-                // can be rolled back; the error itself is dropped.
-                FailTran();
-                result = false;
-            }
-            finally
-            {
-                // The finally block runs on success and failure alike, so a standalone connection
-                // is always closed before returning.
-                if (!IsTransferAssigned)
-                {
-                    helper.Close();
-                }
-            }
-            return result;
-        }
-
-        /// <summary>
-        /// 更新单据
-        /// </summary>
-        /// <param name="model">单据模式</param>
-        /// <returns>是否成功</returns>
-        public bool UpdateBill(InStoreDetailModel model)
-        {
-            StringBuilder strSql = new StringBuilder();
-            strSql.Append("UPDATE [YP].[DRUG].[IN_STORAGE_DETAIL] SET ");
-            strSql.Append("[DRUG_ID]=@DRUG_ID,[IN_STORAGE_ID]=@IN_STORAGE_ID,[BATCH_NUMBER]=@BATCH_NUMBER,[PACKAGE_SPEC]=@PACKAGE_SPEC,[EXPIRE_DATE]=@EXPIRE_DATE,[PURCHASE_PRICE]=@PURCHASE_PRICE,[TRADE_PRICE]=@TRADE_PRICE,[RETAIL_PRICE]=@RETAIL_PRICE,[PRODUCING_AREA_ID]=@PRODUCING_AREA_ID,[FIRM_ID]=@FIRM_ID,[INVALID_CODE]=@INVALID_CODE,[QUANTITY]=@QUANTITY,[ORDER_NO]=@ORDER_NO,[DISCOUNT]=@DISCOUNT,[PACKAGE_UNIT_ID]=@PACKAGE_UNIT_ID,[SUB_PACKAGE_1]=@SUB_PACKAGE_1,[SUB_PACKAGE_UNITS_ID_1]=@SUB_PACKAGE_UNITS_ID_1,[SUB_PACKAGE_SPEC_1]=@SUB_PACKAGE_SPEC_1,[SUB_PACKAGE_2]=@SUB_PACKAGE_2,[SUB_PACKAGE_UNITS_ID_2]=@SUB_PACKAGE_UNITS_ID_2,[SUB_PACKAGE_SPEC_2]=@SUB_PACKAGE_SPEC_2,[DRUG_SHELF_ID]=@DRUG_SHELF_ID,[APPROVAL_NO]=@APPROVAL_NO,[AMOUNT_PER_PACKAGE]=@AMOUNT_PER_PACKAGE,[ABATEMENT_FROM_ID]=@ABATEMENT_FROM_ID,[PurchasePrice2]=@PurchasePrice2,[RetailPrice2]=@RetailPrice2,[CUR_STOCK_DETAIL]=@CUR_STOCK_DETAIL,[CUR_STOCK_FIRM]=@CUR_STOCK_FIRM,[CUR_STOCK_SPEC]=@CUR_STOCK_SPEC");
-            strSql.Append(" WHERE [DETAIL_ID]=@DETAIL_ID");
-            SqlParameter[] parameters ={
-					new SqlParameter("@DETAIL_ID", SqlDbType.Decimal),
-					new SqlParameter("@DRUG_ID", SqlDbType.Decimal),
-					new SqlParameter("@IN_STORAGE_ID", SqlDbType.Decimal),
-					new SqlParameter("@BATCH_NUMBER", SqlDbType.VarChar),
-					new SqlParameter("@PACKAGE_SPEC", SqlDbType.VarChar),
-					new SqlParameter("@EXPIRE_DATE", SqlDbType.DateTime),
-					new SqlParameter("@PURCHASE_PRICE", SqlDbType.Decimal),
-					new SqlParameter("@TRADE_PRICE", SqlDbType.Decimal),
-					new SqlParameter("@RETAIL_PRICE", SqlDbType.Decimal),
-					new SqlParameter("@PRODUCING_AREA_ID", SqlDbType.Int),
-					new SqlParameter("@FIRM_ID", SqlDbType.Int),
-					new SqlParameter("@INVALID_CODE", SqlDbType.VarChar),
-					new SqlParameter("@QUANTITY", SqlDbType.Decimal),
-					new SqlParameter("@ORDER_NO", SqlDbType.Int),
-					new SqlParameter("@DISCOUNT", SqlDbType.Decimal),
-					new SqlParameter("@PACKAGE_UNIT_ID", SqlDbType.Int),
-					new SqlParameter("@SUB_PACKAGE_1", SqlDbType.Decimal),
-					new SqlParameter("@SUB_PACKAGE_UNITS_ID_1", SqlDbType.Int),
-					new SqlParameter("@SUB_PACKAGE_SPEC_1", SqlDbType.VarChar),
-					new SqlParameter("@SUB_PACKAGE_2", SqlDbType.Decimal),
-					new SqlParameter("@SUB_PACKAGE_UNITS_ID_2", SqlDbType.Int),
-					new SqlParameter("@SUB_PACKAGE_SPEC_2", SqlDbType.VarChar),
-					new SqlParameter("@DRUG_SHELF_ID", SqlDbType.Int),
-					new SqlParameter("@APPROVAL_NO", SqlDbType.VarChar),
-					new SqlParameter("@AMOUNT_PER_PACKAGE", SqlDbType.Decimal),
-					new SqlParameter("@ABATEMENT_FROM_ID", SqlDbType.Decimal),
-					new SqlParameter("@PurchasePrice2", SqlDbType.Decimal),
-					new SqlParameter("@RetailPrice2", SqlDbType.Decimal),
-					new SqlParameter("@CUR_STOCK_DETAIL", SqlDbType.Decimal),
-					new SqlParameter("@CUR_STOCK_FIRM", SqlDbType.Decimal),
-					new SqlParameter("@CUR_STOCK_SPEC", SqlDbType.Decimal)};
-            parameters[0].Value = model.DetailId;
-            parameters[1].Value = model.DrugId;
-            parameters[2].Value = model.InStorageId;
-            parameters[3].Value = model.BatchNumber;
-            parameters[4].Value = model.PackageSpec;
-            parameters[5].Value = model.ExpireDate;
-            parameters[6].Value = model.PurchasePrice;
-            parameters[7].Value = model.TradePrice;
-            parameters[8].Value = model.RetailPrice;
-            parameters[9].Value = model.ProducingAreaId;
-            parameters[10].Value = model.FirmId;
-            parameters[11].Value = model.InvalidCode;
-            parameters[12].Value = model.Quantity;
-            parameters[13].Value = model.OrderNo ;
-            parameters[14].Value = model.Discount;
-            parameters[15].Value = model.PackageUnitId;
-            parameters[16].Value = model.SubPackage1;
-            parameters[17].Value = model.SubPackageUnitsId1;
-            parameters[18].Value = model.SubPackageSpec1;
-            parameters[19].Value = model.SubPackage2;
-            parameters[20].Value = model.SubPackageUnitsId2;
-            parameters[21].Value = model.SubPackageSpec2;
-            parameters[22].Value = model.DrugShelfId;
-            parameters[23].Value = model.ApprovalNo;
-            parameters[24].Value = model.AmountPerPackage;
-            parameters[25].Value = model.AbatementFromId;
-            parameters[26].Value = model.Purchaseprice2;
-            parameters[27].Value = model.Retailprice2;
-            parameters[28].Value = model.CurStockDetail;
-            parameters[29].Value = model.CurStockFirm;
-            parameters[30].Value = model.CurStockSpec;
-
-            MSSQLHelper helper = getHelper();
-            bool result = true;
-            try
-            {
-                helper.ExecSqlReInt(strSql.ToString(), parameters);
-            }
-            catch (Exception)
-            {
-                FailTran();
-                result = false;
-            }
-            finally
-            {
-                if (!IsTransferAssigned)
-                {
-                    helper.Close();
-                }
-            }
-            return result;
+            return parameters;
         }
 
         /// <summary>

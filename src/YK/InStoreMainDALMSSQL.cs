@@ -191,6 +191,76 @@ namespace JALVOLOR.YK
             strSql.Append(") VALUES (");
             strSql.Append("@IN_STORAGE_ID,@IN_STORAGE_CODE,@IN_STORAGE_CLASS_ID,@DEPT_ID,@DRUG_TYPE,@FIRM_ID,@RECEIVER_ID,@PROCUREMENT_ID,@BUYER_ID,@CREATE_TIME,@SOURCE,@SURCHARGE,@DUE,@FLAG_TALLY,@FLAG_SETTLE_ACCOUNTS,@SETTLE_ACCOUNTS_OPERATOR_ID,@DRUG_TALLY_ID,@MEMO,@OPERATOR_ID,@TALLY_OPERATOR_ID,@FLAG_INVALID,@TALLY_TIME,@FLAG_ABATEMENT,@HOSPITAL_ID,@FLAG_TO_OFFICIAL,@TO_OFFICIAL_TIME,@TO_OFFICIAL_OPERATOR_ID,@TMP_IN_STORAGE_ID)");
             //给参数赋值
+            SqlParameter[] par = billParameters(model);
+
+            MSSQLHelper helper = getHelper();
+            bool flag = true;
+            try
+            {
+                // The affected-row count is ignored. Success here only means no exception was
+                // thrown.
+                helper.ExecSqlReInt(strSql.ToString(), par);
+            }
+            catch (Exception ex)
+            {
+                //如果出现操作异常，执行失败的事物的操作，并返回false给逻辑层
+                this.FailTran();
+                // FailTran runs before false is returned, so any enclosing transaction is marked
+                // failed as well as the caller being told.
+                flag = false;
+            }
+            finally
+            {
+                //如果该操作有事务依赖，则不关闭连接
+                if (!this.hasTran)
+                {
+                    // The close sits in finally so it runs on both the success path and the
+                    // failure path.
+                    helper.Close();
+                }
+            }
+            return flag;
+        }
+
+        /// <summary>
+        /// 更新单据
+        /// </summary>
+        /// <param name="model">单据模式</param>
+        /// <returns>是否成功</returns>
+        public bool UpdateBill(InStoreMainModel model)
+        {
+            StringBuilder strSql = new StringBuilder();
+            strSql.Append("UPDATE [YP].[DRUG].[IN_STORAGE_MAIN] SET ");
+            strSql.Append("[IN_STORAGE_CODE]=@IN_STORAGE_CODE,[IN_STORAGE_CLASS_ID]=@IN_STORAGE_CLASS_ID,[DEPT_ID]=@DEPT_ID,[DRUG_TYPE]=@DRUG_TYPE,[FIRM_ID]=@FIRM_ID,[RECEIVER_ID]=@RECEIVER_ID,[PROCUREMENT_ID]=@PROCUREMENT_ID,[BUYER_ID]=@BUYER_ID,[CREATE_TIME]=@CREATE_TIME,[SOURCE]=@SOURCE,[SURCHARGE]=@SURCHARGE,[DUE]=@DUE,[FLAG_TALLY]=@FLAG_TALLY,[FLAG_SETTLE_ACCOUNTS]=@FLAG_SETTLE_ACCOUNTS,[SETTLE_ACCOUNTS_OPERATOR_ID]=@SETTLE_ACCOUNTS_OPERATOR_ID,[DRUG_TALLY_ID]=@DRUG_TALLY_ID,[MEMO]=@MEMO,[OPERATOR_ID]=@OPERATOR_ID,[TALLY_OPERATOR_ID]=@TALLY_OPERATOR_ID,[FLAG_INVALID]=@FLAG_INVALID,[TALLY_TIME]=@TALLY_TIME,[FLAG_ABATEMENT]=@FLAG_ABATEMENT,[HOSPITAL_ID]=@HOSPITAL_ID,[FLAG_TO_OFFICIAL]=@FLAG_TO_OFFICIAL,[TO_OFFICIAL_TIME]=@TO_OFFICIAL_TIME,[TO_OFFICIAL_OPERATOR_ID]=@TO_OFFICIAL_OPERATOR_ID,[TMP_IN_STORAGE_ID]=@TMP_IN_STORAGE_ID");
+            strSql.Append(" WHERE [IN_STORAGE_ID]=@IN_STORAGE_ID");
+            SqlParameter[] par = billParameters(model);
+
+            MSSQLHelper helper = getHelper();
+            bool flag = true;
+            try
+            {
+                helper.ExecSqlReInt(strSql.ToString(), par);
+            }
+            catch (Exception ex)
+            {
+                this.FailTran();
+                flag = false;
+            }
+            finally
+            {
+                if (!this.hasTran)
+                {
+                    helper.Close();
+                }
+            }
+            return flag;
+        }
+
+        /// <summary>
+        /// 单据的参数，插入和更新共用
+        /// </summary>
+        private static SqlParameter[] billParameters(InStoreMainModel model)
+        {
             SqlParameter[] par ={	
 			    new SqlParameter("@IN_STORAGE_ID",SqlDbType.Decimal),
 				new SqlParameter("@IN_STORAGE_CODE",SqlDbType.VarChar),
@@ -252,123 +322,7 @@ namespace JALVOLOR.YK
 			par[25].Value = model.ToOfficialTime ;
 			par[26].Value = model.ToOfficialOperatorId ;
 			par[27].Value = model.TmpInStorageId ;
-            MSSQLHelper helper = getHelper();
-            bool flag = true;
-            try
-            {
-                // The affected-row count is ignored. Success here only means no exception was
-                // thrown.
-                helper.ExecSqlReInt(strSql.ToString(), par);
-            }
-            catch (Exception ex)
-            {
-                //如果出现操作异常，执行失败的事物的操作，并返回false给逻辑层
-                this.FailTran();
-                // FailTran runs before false is returned, so any enclosing transaction is marked
-                // failed as well as the caller being told.
-                flag = false;
-            }
-            finally
-            {
-                //如果该操作有事务依赖，则不关闭连接
-                if (!this.hasTran)
-                {
-                    // The close sits in finally so it runs on both the success path and the
-                    // failure path.
-                    helper.Close();
-                }
-            }
-            return flag;
-        }
-
-        /// <summary>
-        /// 更新单据
-        /// </summary>
-        /// <param name="model">单据模式</param>
-        /// <returns>是否成功</returns>
-        public bool UpdateBill(InStoreMainModel model)
-        {
-            StringBuilder strSql = new StringBuilder();
-            strSql.Append("UPDATE [YP].[DRUG].[IN_STORAGE_MAIN] SET ");
-            strSql.Append("[IN_STORAGE_CODE]=@IN_STORAGE_CODE,[IN_STORAGE_CLASS_ID]=@IN_STORAGE_CLASS_ID,[DEPT_ID]=@DEPT_ID,[DRUG_TYPE]=@DRUG_TYPE,[FIRM_ID]=@FIRM_ID,[RECEIVER_ID]=@RECEIVER_ID,[PROCUREMENT_ID]=@PROCUREMENT_ID,[BUYER_ID]=@BUYER_ID,[CREATE_TIME]=@CREATE_TIME,[SOURCE]=@SOURCE,[SURCHARGE]=@SURCHARGE,[DUE]=@DUE,[FLAG_TALLY]=@FLAG_TALLY,[FLAG_SETTLE_ACCOUNTS]=@FLAG_SETTLE_ACCOUNTS,[SETTLE_ACCOUNTS_OPERATOR_ID]=@SETTLE_ACCOUNTS_OPERATOR_ID,[DRUG_TALLY_ID]=@DRUG_TALLY_ID,[MEMO]=@MEMO,[OPERATOR_ID]=@OPERATOR_ID,[TALLY_OPERATOR_ID]=@TALLY_OPERATOR_ID,[FLAG_INVALID]=@FLAG_INVALID,[TALLY_TIME]=@TALLY_TIME,[FLAG_ABATEMENT]=@FLAG_ABATEMENT,[HOSPITAL_ID]=@HOSPITAL_ID,[FLAG_TO_OFFICIAL]=@FLAG_TO_OFFICIAL,[TO_OFFICIAL_TIME]=@TO_OFFICIAL_TIME,[TO_OFFICIAL_OPERATOR_ID]=@TO_OFFICIAL_OPERATOR_ID,[TMP_IN_STORAGE_ID]=@TMP_IN_STORAGE_ID");
-            strSql.Append(" WHERE [IN_STORAGE_ID]=@IN_STORAGE_ID");
-            SqlParameter[] par ={	
-			    new SqlParameter("@IN_STORAGE_ID",SqlDbType.Decimal),
-				new SqlParameter("@IN_STORAGE_CODE",SqlDbType.VarChar),
-				new SqlParameter("@IN_STORAGE_CLASS_ID",SqlDbType.Int),
-				new SqlParameter("@DEPT_ID",SqlDbType.VarChar),
-				new SqlParameter("@DRUG_TYPE",SqlDbType.VarChar),
-				new SqlParameter("@FIRM_ID",SqlDbType.Int),
-				new SqlParameter("@RECEIVER_ID",SqlDbType.VarChar),
-				new SqlParameter("@PROCUREMENT_ID",SqlDbType.VarChar),
-				new SqlParameter("@BUYER_ID",SqlDbType.VarChar),
-				new SqlParameter("@CREATE_TIME",SqlDbType.DateTime),
-				new SqlParameter("@SOURCE",SqlDbType.VarChar),
-				new SqlParameter("@SURCHARGE",SqlDbType.Decimal),
-				new SqlParameter("@DUE",SqlDbType.Decimal),
-				new SqlParameter("@FLAG_TALLY",SqlDbType.Bit),
-				new SqlParameter("@FLAG_SETTLE_ACCOUNTS",SqlDbType.Bit),
-				new SqlParameter("@SETTLE_ACCOUNTS_OPERATOR_ID",SqlDbType.VarChar),
-				new SqlParameter("@DRUG_TALLY_ID",SqlDbType.Int),
-				new SqlParameter("@MEMO",SqlDbType.VarChar),
-				new SqlParameter("@OPERATOR_ID",SqlDbType.VarChar),
-				new SqlParameter("@TALLY_OPERATOR_ID",SqlDbType.VarChar),
-				new SqlParameter("@FLAG_INVALID",SqlDbType.Bit),
-				new SqlParameter("@TALLY_TIME",SqlDbType.DateTime),
-				new SqlParameter("@FLAG_ABATEMENT",SqlDbType.Bit),
-				new SqlParameter("@HOSPITAL_ID",SqlDbType.VarChar),
-				new SqlParameter("@FLAG_TO_OFFICIAL",SqlDbType.Bit),
-				new SqlParameter("@TO_OFFICIAL_TIME",SqlDbType.DateTime),
-				new SqlParameter("@TO_OFFICIAL_OPERATOR_ID",SqlDbType.VarChar),
-				new SqlParameter("@TMP_IN_STORAGE_ID",SqlDbType.Decimal)};
-
-            par[0].Value = model.InStorageId ;
-			par[1].Value = model.InStorageCode ;
-			par[2].Value = model.InStorageClassId ;
-			par[3].Value = model.DeptId ;
-			par[4].Value = model.DrugType ;
-			par[5].Value = model.FirmId ;
-			par[6].Value = model.ReceiverId ;
-			par[7].Value = model.ProcurementId ;
-			par[8].Value = model.BuyerId ;
-			par[9].Value = model.CreateTime ;
-			par[10].Value = model.Source ;
-			par[11].Value = model.Surcharge ;
-			par[12].Value = model.Due ;
-			par[13].Value = model.IsTally ;
-			par[14].Value = model.IsSettleAccounts ;
-			par[15].Value = model.SettleAccountsOperatorId ;
-			par[16].Value = model.DrugTallyId ;
-			par[17].Value = model.Memo ;
-			par[18].Value = model.OperatorId ;
-			par[19].Value = model.TallyOperatorId ;
-			par[20].Value = model.IsInvalid ;
-			par[21].Value = model.TallyTime ;
-			par[22].Value = model.IsAbatement ;
-			par[23].Value = model.HospitalId ;
-			par[24].Value = model.IsToOfficial ;
-			par[25].Value = model.ToOfficialTime ;
-			par[26].Value = model.ToOfficialOperatorId ;
-			par[27].Value = model.TmpInStorageId ;
-            MSSQLHelper helper = getHelper();
-            bool flag = true;
-            try
-            {
-                helper.ExecSqlReInt(strSql.ToString(), par);
-            }
-            catch (Exception ex)
-            {
-                this.FailTran();
-                flag = false;
-            }
-            finally
-            {
-                if (!this.hasTran)
-                {
-                    helper.Close();
-                }
-            }
-            return flag;
+            return par;
         }
 
         /// <summary>
