@@ -148,12 +148,14 @@ namespace JALVOLOR.Tests
         [Fact]
         public void FailureMarksTheTransferAndIsLogged()
         {
+            const string logged = "SELECT COUNT(*) FROM [HEALTH].[HEALTH].ErrLog WHERE ERROR_ID = '20' AND MODULE_NAME = 'JALVOLOR.COMM.RoleDALMSSQL'";
+            long before = Convert.ToInt64(Scalar(logged));
             Transfer transfer = new Transfer();
             IRoleDAL dal = Factory.GetDALInstance<IRoleDAL>(transfer);
             Assert.True(dal.InsertNewRole(new Role { RoleId = 322, RoleName = "甲", RoleType = "T" }));
             Assert.False(dal.InsertNewRole(new Role { RoleId = 322, RoleName = "乙", RoleType = "T" }));
             Assert.False(transfer.LastOperationSuccess);
-            Assert.Contains("UNIQUE", (string)Scalar("SELECT DESCRIBE FROM [HEALTH].[HEALTH].ErrLog WHERE ERROR_ID = '20' AND DESCRIBE LIKE '%ROLES%'"));
+            Assert.Equal(before + 1, Convert.ToInt64(Scalar(logged)));
             transfer.End(true);
             Assert.Equal("甲", Factory.GetDALInstance<IRoleDAL>().SelectRoleById(322).RoleName);
         }

@@ -152,7 +152,7 @@ namespace JALVOLOR.Tests
             Assert.Null(Scalar("SELECT MENUCODE FROM [HEALTH].[COMM].[ROLEVSMENU_VS_MENULIST] WHERE ROLEVSSYS_ID = " + link));
             Assert.True(dal.DeleteRoleVsSys());
             Assert.True(dal.DeleteRole());
-            Assert.Empty(dal.SelectRoleReDs().Tables[0].Rows.Cast<DataRow>().Where(r => Convert.ToInt32(r["ROLE_ID"]) == 250));
+            Assert.DoesNotContain(dal.SelectRoleReDs().Tables[0].Rows.Cast<DataRow>(), r => Convert.ToInt32(r["ROLE_ID"]) == 250);
         }
     }
 }
