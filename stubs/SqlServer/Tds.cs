@@ -106,8 +106,10 @@ namespace SqlServer
                     }
                 }
             }
-            catch (IOException) { }
-            catch (ObjectDisposedException) { }
+            catch (Exception)
+            {
+                // the client went away, or sent what this stand-in cannot read: only this session ends
+            }
             finally
             {
                 endTransaction(false);
@@ -224,8 +226,9 @@ namespace SqlServer
                 }
                 if (results.Count == 0) done(reply, 0xFD, 0, 0);
             }
-            catch (SqlError e)
+            catch (Exception e)
             {
+                reply = new Writer();
                 error(reply, e.Message);
                 done(reply, 0xFD, DoneError, 0);
             }
@@ -237,24 +240,19 @@ namespace SqlServer
             int nameLength = reader.ReadUInt16();
             string name = nameLength == 0xFFFF ? "#" + reader.ReadUInt16() : Encoding.Unicode.GetString(reader.ReadBytes(nameLength * 2));
             reader.ReadUInt16(); // option flags
-            List<string> names = new List<string>();
-            List<object> values = new List<object>();
-            List<bool> supplied = new List<bool>();
-            while (reader.BaseStream.Position < reader.BaseStream.Length)
-            {
-                names.Add(Encoding.Unicode.GetString(reader.ReadBytes(reader.ReadByte() * 2)));
-                int status = reader.ReadByte();
-                values.Add(Values.Read(reader));
-                supplied.Add((status & 0x02) == 0); // fDefaultValue: the client left the value out
-            }
             Writer reply = new Writer();
             try
             {
-                Dictionary<string, object> parameters = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
                 bool executeSql = name == "#10" || name.Equals("sp_executesql", StringComparison.OrdinalIgnoreCase);
-                for (int i = executeSql ? 2 : 0; i < names.Count; i++)
+                List<object> values = new List<object>();
+                Dictionary<string, object> parameters = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+                while (reader.BaseStream.Position < reader.BaseStream.Length)
                 {
-                    if (supplied[i]) parameters[names[i]] = values[i];
+                    string parameter = Encoding.Unicode.GetString(reader.ReadBytes(reader.ReadByte() * 2));
+                    int status = reader.ReadByte();
+                    values.Add(Values.Read(reader));
+                    // sp_executesql's own @stmt and @params come first; fDefaultValue marks a value the client left out.
+                    if (values.Count > (executeSql ? 2 : 0) && (status & 0x02) == 0) parameters[parameter] = values[values.Count - 1];
                 }
                 List<Result> results;
                 lock (engine.Lock)
@@ -268,8 +266,9 @@ namespace SqlServer
                 reply.Byte(0x79).Int(0);
                 done(reply, 0xFE, 0, 0);
             }
-            catch (SqlError e)
+            catch (Exception e)
             {
+                reply = new Writer();
                 error(reply, e.Message);
                 done(reply, 0xFE, DoneError, 0);
             }
