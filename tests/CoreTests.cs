@@ -146,6 +146,18 @@ namespace JALVOLOR.Tests
         }
 
         [Fact]
+        public void ReadsInsideATransferLeaveItsConnectionOpen()
+        {
+            Transfer transfer = new Transfer();
+            IUserDAL dal = Factory.GetDALInstance<IUserDAL>(transfer);
+            string id = Unique("U");
+            Assert.True(dal.InsertNewUser(Filled(new User { UserId = id, UserCode = "T" + id, BlackPic = new byte[0], RedPic = new byte[0] })));
+            Assert.Equal(id, dal.SelectUserByUserCode("T" + id).UserId);
+            transfer.End(false);
+            Assert.Null(Factory.GetDALInstance<IUserDAL>().SelectUserByUserCode("T" + id));
+        }
+
+        [Fact]
         public void FailureMarksTheTransferAndIsLogged()
         {
             const string logged = "SELECT COUNT(*) FROM [HEALTH].[HEALTH].ErrLog WHERE ERROR_ID = '20' AND MODULE_NAME = 'JALVOLOR.COMM.RoleDALMSSQL'";
