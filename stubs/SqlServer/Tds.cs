@@ -51,6 +51,12 @@ namespace SqlServer
             return Byte(token).UShort((int)inner.Stream.Length).Bytes(inner.Stream.ToArray());
         }
 
+        /// <summary>A DONE, DONEPROC or DONEINPROC token.</summary>
+        public Writer Done(int token, int status, int command, long count)
+        {
+            return Byte(token).UShort(status).UShort(command).Long(count);
+        }
+
         public Writer Plp(byte[] value)
         {
             if (value == null) return Long(-1);
@@ -63,9 +69,7 @@ namespace SqlServer
     class Session
     {
         const int PacketSize = 4096;
-        const int DoneMore = 0x01, DoneError = 0x02, DoneCount = 0x10;
-        // Chinese_PRC_CI_AS: LCID 0x0804, case-insensitive; the client encodes varchar with its code page.
-        static readonly byte[] collation = { 0x04, 0x08, 0x10, 0x00, 0x00 };
+        const int DoneMore = 0x01, DoneError = 0x02;
         static int sessions;
 
         readonly TcpClient client;
@@ -102,7 +106,7 @@ namespace SqlServer
                         case 0x01: skipHeaders(reader); batch(Encoding.Unicode.GetString(reader.ReadBytes(payload.Length))); break;
                         case 0x03: skipHeaders(reader); rpc(reader); break;
                         case 0x0E: skipHeaders(reader); transaction(reader); break;
-                        case 0x06: send(new Writer().Byte(0xFD).UShort(0x20).UShort(0).Long(0)); break;
+                        case 0x06: send(new Writer().Done(0xFD, 0x20, 0, 0)); break;
                     }
                 }
             }
@@ -196,16 +200,11 @@ namespace SqlServer
         {
             Writer reply = new Writer();
             reply.Sized(0xE3, w => w.Byte(1).BVarChar("master").BVarChar("master"));
-            reply.Sized(0xE3, w => w.Byte(7).Byte(collation.Length).Bytes(collation).Byte(0));
+            reply.Sized(0xE3, w => w.Byte(7).Byte(Values.Collation.Length).Bytes(Values.Collation).Byte(0));
             reply.Sized(0xE3, w => w.Byte(4).BVarChar(PacketSize.ToString()).BVarChar(PacketSize.ToString()));
             reply.Sized(0xAD, w => w.Byte(1).Byte(0x74).Byte(0).Byte(0).Byte(4).BVarChar("Microsoft SQL Server").Byte(16).Byte(0).Byte(0).Byte(0));
-            done(reply, 0xFD, 0, 0);
+            reply.Done(0xFD, 0, 0, 0);
             send(reply);
-        }
-
-        static void done(Writer reply, int token, int status, long count)
-        {
-            reply.Byte(token).UShort(status).UShort(0xC1).Long(count);
         }
 
         static void error(Writer reply, string message)
@@ -224,13 +223,13 @@ namespace SqlServer
                 {
                     results[i].Write(reply, 0xFD, i < results.Count - 1 ? DoneMore : 0);
                 }
-                if (results.Count == 0) done(reply, 0xFD, 0, 0);
+                if (results.Count == 0) reply.Done(0xFD, 0, 0, 0);
             }
             catch (Exception e)
             {
                 reply = new Writer();
                 error(reply, e.Message);
-                done(reply, 0xFD, DoneError, 0);
+                reply.Done(0xFD, DoneError, 0, 0);
             }
             send(reply);
         }
@@ -264,13 +263,13 @@ namespace SqlServer
                     result.Write(reply, 0xFF, DoneMore);
                 }
                 reply.Byte(0x79).Int(0);
-                done(reply, 0xFE, 0, 0);
+                reply.Done(0xFE, 0, 0, 0);
             }
             catch (Exception e)
             {
                 reply = new Writer();
                 error(reply, e.Message);
-                done(reply, 0xFE, DoneError, 0);
+                reply.Done(0xFE, DoneError, 0, 0);
             }
             send(reply);
         }
@@ -294,7 +293,7 @@ namespace SqlServer
                 endTransaction(request == 7);
                 reply.Sized(0xE3, w => w.Byte(request == 7 ? 9 : 10).Byte(0).Byte(8).Bytes(descriptor));
             }
-            done(reply, 0xFD, 0, 0);
+            reply.Done(0xFD, 0, 0, 0);
             send(reply);
         }
 

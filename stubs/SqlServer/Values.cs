@@ -162,7 +162,8 @@ namespace SqlServer
             return "nvarchar";
         }
 
-        static readonly byte[] collation = { 0x04, 0x08, 0x10, 0x00, 0x00 };
+        /// <summary>Chinese_PRC_CI_AS: LCID 0x0804, case-insensitive; the client encodes varchar with its code page.</summary>
+        public static readonly byte[] Collation = { 0x04, 0x08, 0x10, 0x00, 0x00 };
 
         /// <summary>COLMETADATA, ROWs and a DONE token, or only the DONE token of a statement without rows.</summary>
         public static void Write(this Result result, Writer w, int doneToken, int status)
@@ -170,7 +171,7 @@ namespace SqlServer
             if (result.Names == null)
             {
                 bool counted = result.RowsAffected >= 0;
-                w.Byte(doneToken).UShort(status | (counted ? 0x10 : 0)).UShort(0).Long(counted ? result.RowsAffected : 0);
+                w.Done(doneToken, status | (counted ? 0x10 : 0), 0, counted ? result.RowsAffected : 0);
                 return;
             }
             string[] types = new string[result.Names.Length];
@@ -189,7 +190,7 @@ namespace SqlServer
                     case "float": w.Byte(0x6D).Byte(8); break;
                     case "datetime": w.Byte(0x6F).Byte(8); break;
                     case "varbinary": w.Byte(0xA5).UShort(0xFFFF); break;
-                    case "nvarchar": w.Byte(0xE7).UShort(0xFFFF).Bytes(collation); break;
+                    case "nvarchar": w.Byte(0xE7).UShort(0xFFFF).Bytes(Collation); break;
                     default:
                         string[] size = types[i].Split('(', ',', ')');
                         w.Byte(0x6A).Byte(17).Byte(int.Parse(size[1])).Byte(size.Length > 3 ? int.Parse(size[2]) : 0);
@@ -205,7 +206,7 @@ namespace SqlServer
                     writeValue(w, types[i], row[i]);
                 }
             }
-            w.Byte(doneToken).UShort(status | 0x10).UShort(0xC1).Long(result.Rows.Count);
+            w.Done(doneToken, status | 0x10, 0xC1, result.Rows.Count);
         }
 
         static void writeValue(Writer w, string type, object value)
