@@ -161,9 +161,8 @@ namespace JALVOLOR
         /// <returns></returns>
         public bool UpdateConfigValueByName(string name, XmlDocument document)
         {
-            // Writes to DRUG_CONFIG whatever TableName holds, so no empty-name check applies here.
-            // Only an existing row is changed, and no row is added.
-            string sql = "UPDATE [HEALTH].[HEALTH].DRUG_CONFIG SET VALUE = @value WHERE CONFIG_NAME=@name";
+            // Writes to the table named by TableName. Only an existing row is changed, and no row is added.
+            string sql = "UPDATE [HEALTH].[HEALTH]." + tableName + " SET VALUE = @value WHERE CONFIG_NAME=@name";
             SqlParameter[] sqlparams = {
             new SqlParameter("@value",SqlDbType.VarChar),
             new SqlParameter("@name",SqlDbType.VarChar)

@@ -28,9 +28,10 @@ namespace JALVOLOR.Tests
         [Fact]
         public void ConfigReadAndUpdate()
         {
-            Exec("INSERT INTO [HEALTH].[HEALTH].DRUG_CONFIG (CONFIG_NAME, VALUE) VALUES ('print', '<print copies=\"1\"/>'), ('stock', '<stock/>')");
+            Exec("INSERT INTO [HEALTH].[HEALTH].ZY_CONFIG (CONFIG_NAME, VALUE) VALUES ('print', '<print copies=\"1\"/>'), ('stock', '<stock/>')");
+            Exec("INSERT INTO [HEALTH].[HEALTH].DRUG_CONFIG (CONFIG_NAME, VALUE) VALUES ('print', '<print copies=\"1\"/>')");
             IConfigDAL dal = Factory.GetDALInstance<IConfigDAL>();
-            dal.TableName = ConfigTableName.DRUG;
+            dal.TableName = ConfigTableName.IN;
             Assert.Equal("1", dal.SelectConfigValueByName("print").DocumentElement.GetAttribute("copies"));
             Assert.Null(dal.SelectConfigValueByName("missing"));
 
@@ -40,6 +41,7 @@ namespace JALVOLOR.Tests
             IDictionary<string, XmlDocument> all = dal.SelectAllConfigs();
             Assert.Equal("3", all["print"].DocumentElement.GetAttribute("copies"));
             Assert.Equal("stock", all["stock"].DocumentElement.Name);
+            Assert.Equal("<print copies=\"1\"/>", Scalar("SELECT VALUE FROM [HEALTH].[HEALTH].DRUG_CONFIG WHERE CONFIG_NAME = 'print'"));
         }
 
         [Fact]
