@@ -91,25 +91,50 @@ namespace ZYUtilTools
             return fill(createCommand(sql, parameters));
         }
 
+        /// <summary>
+        /// Outside a transaction, the connection is closed after the command.
+        /// </summary>
         public int ExecSqlReInt(string sql, params IDataParameter[] parameters)
         {
             Open();
             SqlCommand command = createCommand(sql, parameters);
-            int rows = command.ExecuteNonQuery();
-            command.Parameters.Clear();
-            return rows;
+            try
+            {
+                return command.ExecuteNonQuery();
+            }
+            finally
+            {
+                command.Parameters.Clear();
+                closeOutsideTran();
+            }
         }
 
         /// <summary>
-        /// The first column of the first row as text; null when there is none.
+        /// The first column of the first row as text; null when there is none. Outside a
+        /// transaction, the connection is closed after the command.
         /// </summary>
         public string ExecSqlReString(string sql, params IDataParameter[] parameters)
         {
             Open();
             SqlCommand command = createCommand(sql, parameters);
-            object value = command.ExecuteScalar();
-            command.Parameters.Clear();
-            return value == null ? null : value.ToString();
+            try
+            {
+                object value = command.ExecuteScalar();
+                return value == null ? null : value.ToString();
+            }
+            finally
+            {
+                command.Parameters.Clear();
+                closeOutsideTran();
+            }
+        }
+
+        private void closeOutsideTran()
+        {
+            if (transaction == null)
+            {
+                connection.Close();
+            }
         }
 
         public DataSet ExecProc_ReDs(string procName, string[] paraNames, object[] paraValues)

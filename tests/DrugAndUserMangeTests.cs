@@ -154,5 +154,18 @@ namespace JALVOLOR.Tests
             Assert.True(dal.DeleteRole());
             Assert.DoesNotContain(dal.SelectRoleReDs().Tables[0].Rows.Cast<DataRow>(), r => Convert.ToInt32(r["ROLE_ID"]) == 250);
         }
+
+        [Fact]
+        public void WritesOutsideATransferGiveTheirConnectionBack()
+        {
+            // More DALs than the connection pool holds (100), each with its own helper; kept alive
+            // so that a leaked connection cannot be reclaimed by the garbage collector.
+            List<RoleMaintainDAL> dals = new List<RoleMaintainDAL>();
+            for (int i = 0; i < 110; i++)
+            {
+                dals.Add(new RoleMaintainDAL { RoleId = "260" });
+                Assert.True(dals[i].DeleteRole());
+            }
+        }
     }
 }
