@@ -167,12 +167,12 @@ CREATE TABLE EMR.EXCHANGE_HEALTH_EMR (HRECORD_CODE VARCHAR(50) PRIMARY KEY, EMR_
 GO
 
 -- Paging: the rows that meet @Condition, page @PageIndex (from 1) of @PageSize rows, numbered in rownumber.
-CREATE PROCEDURE [COMM].[COMM_DICT_GetHospitalInfor] @Condition VARCHAR(2000), @PageSize INT, @PageIndex INT
+CREATE PROCEDURE [dbo].[COMM_DICT_GetHospitalInfor] @Condition VARCHAR(2000), @PageSize INT, @PageIndex INT
 AS
 EXEC ('SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY HOSPITAL_ID) AS rownumber, * FROM [HEALTH].[COMM].[HOSPITALS] WHERE ' + @Condition
     + ') AS T WHERE rownumber > ' + CAST((@PageIndex - 1) * @PageSize AS VARCHAR) + ' AND rownumber <= ' + CAST(@PageIndex * @PageSize AS VARCHAR))
 GO
-CREATE PROCEDURE [COMM].[BRARIBEX_DICT_GetSystemsInfor] @Condition VARCHAR(2000), @PageSize INT, @PageIndex INT
+CREATE PROCEDURE [dbo].[BRARIBEX_DICT_GetSystemsInfor] @Condition VARCHAR(2000), @PageSize INT, @PageIndex INT
 AS
 EXEC ('SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY ORDER_NO, SYS_ID) AS rownumber, * FROM [HEALTH].[COMM].[SYSTEMS] WHERE ' + @Condition
     + ') AS T WHERE rownumber > ' + CAST((@PageIndex - 1) * @PageSize AS VARCHAR) + ' AND rownumber <= ' + CAST(@PageIndex * @PageSize AS VARCHAR))
@@ -237,7 +237,7 @@ GROUP BY CHRONIC_TYPE ORDER BY CHRONIC_TYPE
 GO
 CREATE PROCEDURE [HEALTH].[QUERY_HRECORD_QualifiedRate] @BeginDate VARCHAR(30), @EndDate VARCHAR(30), @LAddressCounty VARCHAR(50), @LAddressStreet VARCHAR(50), @LAddressNeighborhood VARCHAR(50)
 AS
-SELECT COUNT(*) AS TOTAL, SUM(FLAG_QUALIFIED) AS QUALIFIED FROM HEALTH.HRECORD
+SELECT COUNT(*) AS TOTAL, SUM(CAST(FLAG_QUALIFIED AS INT)) AS QUALIFIED FROM HEALTH.HRECORD
 WHERE CREATE_TIME BETWEEN @BeginDate AND @EndDate AND (@LAddressCounty = '' OR LADDRESS_COUNTY = @LAddressCounty)
     AND (@LAddressStreet = '' OR LADDRESS_STREET = @LAddressStreet) AND (@LAddressNeighborhood = '' OR LADDRESS_NEIGHBORHOOD = @LAddressNeighborhood)
 GO
