@@ -46,6 +46,11 @@ namespace JALVOLOR.Tests
             Assert.Equal("changed", read.Password.Trim());
             Assert.Null(read.BlackPic);
             Assert.Contains(dal.SelectAllUserInfoDs().Tables[0].Rows.Cast<DataRow>(), r => (string)r["USER_ID"] == id);
+
+            User withoutPictures = newUser(Unique("U"));
+            withoutPictures.BlackPic = null;
+            withoutPictures.RedPic = null;
+            Assert.True(dal.InsertNewUser(withoutPictures));
         }
 
         [Fact]
@@ -112,6 +117,15 @@ namespace JALVOLOR.Tests
             Assert.Equal(1, dal.SelectPrescribeDoctorByInputCodeDeptID("ZYS" + userId, "0").Tables[0].Rows.Count);
             Assert.Equal(0, dal.SelectPrescribeDoctorByInputCodeDeptID("ZYS" + userId, "-1").Tables[0].Rows.Count);
             Assert.Equal(model.UserSysId, dal.SelectDrugOperator("ZYS" + userId).Tables[0].Rows[0]["USER_SYS_ID"]);
+
+            Transfer transfer = new Transfer();
+            ISystemUserDAL inTransfer = Factory.GetDALInstance<ISystemUserDAL>(transfer);
+            Assert.Equal(userId, inTransfer.SelectSystemUserByIdWithFullInfo(model.UserSysId).UserId);
+            Assert.Equal(model.UserSysId, inTransfer.SelectSystemUserByUserId(userId).Single().UserSysId);
+            model.RoleId = 5;
+            Assert.True(inTransfer.UpdateSystemUser(model));
+            transfer.End(true);
+            Assert.Equal(5, dal.SelectSystemUserById(model.UserSysId).RoleId);
         }
     }
 
@@ -168,8 +182,16 @@ namespace JALVOLOR.Tests
             Assert.True(Factory.GetDALInstance<IHospitalsDAL>().InsertHospital(Filled(new Hospitals { HospitalId = id, HospitalName = "一院", InputCode = "YY", BefHospitalId = "0" })));
             IDepartmentDAL dal = Factory.GetDALInstance<IDepartmentDAL>();
             Assert.Equal("一院", dal.SelectHosIdList()[id]);
-            int depts = Convert.ToInt32(Scalar("SELECT COUNT(HOSPITAL_ID) FROM [HEALTH].[COMM].[DEPTS]"));
-            Assert.Equal(depts + 1, dal.SelectHosCount());
+            int hospitals = Convert.ToInt32(Scalar("SELECT COUNT(*) FROM [HEALTH].[COMM].[HOSPITALS]"));
+            Assert.Equal(hospitals, dal.SelectHosCount());
+
+            Transfer transfer = new Transfer();
+            IDepartmentDAL inTransfer = Factory.GetDALInstance<IDepartmentDAL>(transfer);
+            Assert.Equal("一院", inTransfer.SelectHosIdList()[id]);
+            Assert.Equal(hospitals, inTransfer.SelectHosCount());
+            Assert.NotNull(inTransfer.SelectOutStorageDept());
+            Assert.Equal(hospitals, inTransfer.SelectHosCount());
+            transfer.End(true);
         }
     }
 
@@ -215,6 +237,13 @@ namespace JALVOLOR.Tests
             Assert.Equal(new[] { 7002m }, dal.SelectAuthorityWithCondtions("US70", 70, false, true));
             Assert.Equal(7002m, Convert.ToDecimal(dal.SelectAuthorityWithCondtions("US70", 70, 2).Tables[0].Rows.Cast<DataRow>().Single()["POPEDOM_ITEM_ID"]));
             Assert.Throws<Exception>(() => dal.SelectAuthorityByIds("US70", new[] { 9999m }));
+
+            Transfer transfer = new Transfer();
+            IPopedomDAL inTransfer = Factory.GetDALInstance<IPopedomDAL>(transfer);
+            Assert.Equal(new[] { 7002m }, inTransfer.SelectAuthorityByIds("US70", new[] { 7002m }));
+            Assert.Equal(new[] { 7002m }, inTransfer.SelectAuthorityWithCondtions("US70", 70, false, true));
+            Assert.Equal(new[] { 7002m }, inTransfer.SelectAuthorityByIds("US70", new[] { 7002m }));
+            transfer.End(true);
         }
     }
 
@@ -283,6 +312,14 @@ namespace JALVOLOR.Tests
             DataTable page = dal.GetHospitalsDataSetByPage("BEF_HOSPITAL_ID = 'P'", 2, 2).Tables[0];
             Assert.Equal("P03", page.Rows.Cast<DataRow>().Single()["HOSPITAL_ID"]);
             Assert.Equal(3L, Convert.ToInt64(page.Rows[0]["rownumber"]));
+
+            Exec("INSERT INTO [HEALTH].[COMM].[HOSPITALS] (HOSPITAL_ID, HOSPITAL_NAME, BEF_HOSPITAL_ID, FLAG_INVALID, START_TIME) VALUES ('P04', '新院', 'Q', 0, NULL)");
+            Transfer transfer = new Transfer();
+            IHospitalsDAL inTransfer = Factory.GetDALInstance<IHospitalsDAL>(transfer);
+            Assert.Throws<InvalidCastException>(() => inTransfer.SelectHospital("P04"));
+            Assert.Equal(2, inTransfer.SelectHospitalCountBetweenMinMax("P", "P02", "P03"));
+            Assert.Equal("中医医院", inTransfer.SelectHospital("P02").HospitalName);
+            transfer.End(true);
         }
     }
 
@@ -296,6 +333,14 @@ namespace JALVOLOR.Tests
             Assert.Equal("收费一", dal.SelectWorkStationById(31).WorkstationName);
             Assert.Equal(31, dal.SelectWorkStationByIp("10.0.0.31").WorkstationId);
             Assert.Null(dal.SelectWorkStationByIp("10.0.0.99"));
+
+            Exec("INSERT INTO [HEALTH].[COMM].WORKSTATIONS (WORKSTATION_ID, WORKSTATION_NAME, IP) VALUES (32, '新机', '10.0.0.32')");
+            Transfer transfer = new Transfer();
+            IWorkStationDAL inTransfer = Factory.GetDALInstance<IWorkStationDAL>(transfer);
+            Assert.Throws<InvalidCastException>(() => inTransfer.SelectWorkStationById(32));
+            Assert.Throws<InvalidCastException>(() => inTransfer.SelectWorkStationByIp("10.0.0.32"));
+            Assert.Equal(31, inTransfer.SelectWorkStationByIp("10.0.0.31").WorkstationId);
+            transfer.End(true);
         }
     }
 

@@ -251,9 +251,7 @@ namespace JALVOLOR.COMM
         public bool UpdateDepartment(Department deptartment)
         {
             StringBuilder strSql = new StringBuilder();
-            // This UPDATE addresses COMM.COMM.DEPTS, while every other statement in this class
-            // uses [HEALTH].[COMM].[DEPTS], so it resolves to a different database name.
-            strSql.Append("UPDATE COMM.COMM.DEPTS SET ");
+            strSql.Append("UPDATE [HEALTH].[COMM].[DEPTS] SET ");
             strSql.Append("DEPT_CODE=@DEPT_CODE,");
             strSql.Append("DEPT_NAME=@DEPT_NAME,");
             strSql.Append("DEPT_ALIAS=@DEPT_ALIAS,");
@@ -472,8 +470,7 @@ namespace JALVOLOR.COMM
         {
             DataSet ds = null;
             // Only the PHARMACY_DEPTS row is checked for validity, so departments soft-deleted in
-            // DEPTS still appear. This method closes the connection unconditionally, even inside a
-            // transaction.
+            // DEPTS still appear.
             string strSql = "SELECT A.DEPT_ID,DEPT_NAME,INPUT_CODE,DEPT_ALIAS,INPUT_ALIAS_CODE,DEPT_CODE"
                             + " FROM [HEALTH].[COMM].[PHARMACY_DEPTS] A,[HEALTH].[COMM].[DEPTS] B WHERE A.FLAG_INVALID='0' AND A.DEPT_ID=B.DEPT_ID";
             MSSQLHelper helper = this.getHelper();
@@ -488,7 +485,10 @@ namespace JALVOLOR.COMM
             }
             finally
             {
-                helper.Close();
+                if (!isHaveTrans)
+                {
+                    helper.Close();
+                }
             }
             return ds;
         }
@@ -630,8 +630,10 @@ namespace JALVOLOR.COMM
             {
                 helper.ExecSqlReInt(sql, parameters);
             }
-            catch
+            catch (Exception er)
             {
+                ErrorLog.AddErrorLog("", er, "DepartmentDALMSSQL");
+                FailTran();
                 result = false;
             }
             return result;
@@ -646,13 +648,16 @@ namespace JALVOLOR.COMM
             Dictionary<string,string> list = new Dictionary<string,string>();
             string sql="SELECT  HOSPITAL_ID, HOSPITAL_NAME FROM [HEALTH].[COMM].[HOSPITALS]";
             MSSQLHelper helper=this.getHelper();
-            // No try/finally surrounds this reader and it is never closed, so the helper's
-            // connection stays open after the method returns. A repeated HOSPITAL_ID makes
-            // Dictionary.Add throw ArgumentException.
+            // A repeated HOSPITAL_ID makes Dictionary.Add throw ArgumentException.
             SqlDataReader dr = helper.ExecSqlReDr(sql);
             while (dr.Read())
             {
                 list.Add(dr[0].ToString(), dr[1].ToString());
+            }
+            dr.Close();
+            if (!isHaveTrans)
+            {
+                helper.Close();
             }
             return list;
         }
@@ -663,9 +668,7 @@ namespace JALVOLOR.COMM
         /// <returns>医院个数</returns>
         public int SelectHosCount()
         {
-            // Despite the method name, this counts rows in DEPTS that have a non-null HOSPITAL_ID,
-            // not rows in HOSPITALS; COUNT(column) skips nulls.
-            string sql = "SELECT COUNT(HOSPITAL_ID) FROM [HEALTH].[COMM].[DEPTS]";
+            string sql = "SELECT COUNT(HOSPITAL_ID) FROM [HEALTH].[COMM].[HOSPITALS]";
             SqlDataReader dr = null;
             MSSQLHelper helper = this.getHelper();
             try
@@ -681,13 +684,22 @@ namespace JALVOLOR.COMM
                 }
                 return 0;
             }
-            // The returned value is the row count plus one, so 12 matching rows yield 13. An empty
-            // table yields 1, and 0 comes back only when the query throws.
-            if (dr.Read())
-            { return int.Parse(dr[0].ToString()) + 1; }
-            else
+            try
             {
-                return 0;
+                if (dr.Read())
+                { return int.Parse(dr[0].ToString()); }
+                else
+                {
+                    return 0;
+                }
+            }
+            finally
+            {
+                dr.Close();
+                if (!isHaveTrans)
+                {
+                    helper.Close();
+                }
             }
         }
 

@@ -268,29 +268,34 @@ namespace JALVOLOR.COMM
                 return null;
             }
             // No matching row leaves the model null, which is returned as is.
-            if (dataReader.Read())
+            try
             {
-				hospitalsModel=new DORDATIXModel.Hospitals();
-				hospitalsModel.HospitalId=dataReader["HOSPITAL_ID"].ToString();
-				hospitalsModel.HospitalCode=dataReader["HOSPITAL_CODE"].ToString();
-				hospitalsModel.HospitalName=dataReader["HOSPITAL_NAME"].ToString();
-				hospitalsModel.HospitalAlias=dataReader["HOSPITAL_ALIAS"].ToString();
-				hospitalsModel.InputCode=dataReader["INPUT_CODE"].ToString();
-				hospitalsModel.InputAliasCode=dataReader["INPUT_ALIAS_CODE"].ToString();
-				hospitalsModel.FullCode=dataReader["FULL_CODE"].ToString();
-				hospitalsModel.FullAliasCode=dataReader["FULL_ALIAS_CODE"].ToString();
-				hospitalsModel.IsInvalid=Convert.ToBoolean(dataReader["FLAG_INVALID"]);
-				// A NULL START_TIME or STOP_TIME makes Convert.ToDateTime throw here, outside the
-				// try, so the reader and helper are then left open.
-				hospitalsModel.StartTime=Convert.ToDateTime(dataReader["START_TIME"]);
-				hospitalsModel.StopTime=Convert.ToDateTime(dataReader["STOP_TIME"]);
-				hospitalsModel.BefHospitalId=dataReader["BEF_HOSPITAL_ID"].ToString();
+                if (dataReader.Read())
+                {
+					hospitalsModel=new DORDATIXModel.Hospitals();
+					hospitalsModel.HospitalId=dataReader["HOSPITAL_ID"].ToString();
+					hospitalsModel.HospitalCode=dataReader["HOSPITAL_CODE"].ToString();
+					hospitalsModel.HospitalName=dataReader["HOSPITAL_NAME"].ToString();
+					hospitalsModel.HospitalAlias=dataReader["HOSPITAL_ALIAS"].ToString();
+					hospitalsModel.InputCode=dataReader["INPUT_CODE"].ToString();
+					hospitalsModel.InputAliasCode=dataReader["INPUT_ALIAS_CODE"].ToString();
+					hospitalsModel.FullCode=dataReader["FULL_CODE"].ToString();
+					hospitalsModel.FullAliasCode=dataReader["FULL_ALIAS_CODE"].ToString();
+					hospitalsModel.IsInvalid=Convert.ToBoolean(dataReader["FLAG_INVALID"]);
+					// A NULL START_TIME or STOP_TIME makes Convert.ToDateTime throw to the caller.
+					hospitalsModel.StartTime=Convert.ToDateTime(dataReader["START_TIME"]);
+					hospitalsModel.StopTime=Convert.ToDateTime(dataReader["STOP_TIME"]);
+					hospitalsModel.BefHospitalId=dataReader["BEF_HOSPITAL_ID"].ToString();
+                }
             }
-            dataReader.Close();
-            dataReader.Dispose();
-            if (!this.IsInTransaction())
+            finally
             {
-                sqlHelper.Close();
+                dataReader.Close();
+                dataReader.Dispose();
+                if (!this.IsInTransaction())
+                {
+                    sqlHelper.Close();
+                }
             }
 			return hospitalsModel;
         }
@@ -367,28 +372,40 @@ namespace JALVOLOR.COMM
             MSSQLHelper sqlHelper = this.getHelper();
             try
             {
-                // The reader and helper are never closed after a successful read here.
                 dataReader = sqlHelper.ExecSqlReDr(cmd, parameters.ToArray());
             }
-            catch
+            catch (Exception ex)
             {
                 if (dataReader != null && !dataReader.IsClosed)
                 {
                     dataReader.Close();
                     dataReader.Dispose();
                 }
-                // A failed query is reported as a count of 0, the same as no matching rows, and
-                // nothing is logged.
+                // A failed query is reported as a count of 0, the same as no matching rows; the
+                // error log tells them apart.
+                this.FailTran();
+                ErrorLog.AddErrorLog("", ex, "HospitalsDALMSSQL");
                 return 0;
             }
 
-            if (dataReader.Read())
+            try
             {
-                return int.Parse(dataReader[0].ToString());
+                if (dataReader.Read())
+                {
+                    return int.Parse(dataReader[0].ToString());
+                }
+                else
+                {
+                    return 0;
+                }
             }
-            else
+            finally
             {
-                return 0;
+                dataReader.Close();
+                if (!this.IsInTransaction())
+                {
+                    sqlHelper.Close();
+                }
             }
         }
 

@@ -52,8 +52,6 @@ namespace JALVOLOR.COMM
 
             try
             {
-                // Unlike the read methods, the helper is never closed here, so the connection
-                // stays with the helper after the update.
                 int i = helper.ExecSqlReInt(sb.ToString());
                 return i > 0;
             }
@@ -62,6 +60,13 @@ namespace JALVOLOR.COMM
                 this.FailTran(); 
                 ErrorLog.AddErrorLog("", e1, "");
                 return false;
+            }
+            finally
+            {
+                if (!isTran)
+                {
+                    helper.Close();
+                }
             }
         }
 

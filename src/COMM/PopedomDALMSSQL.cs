@@ -292,12 +292,11 @@ namespace JALVOLOR.COMM
 
             List<decimal> intAuthorityId = new List<decimal>(16);
 
-            // The reader is never closed here, and with no transfer its connection stays open as
-            // well.
             while (reader.Read())
             {
                 intAuthorityId.Add(Convert.ToDecimal(reader["POPEDOM_ITEM_ID"]));
             }
+            reader.Close();
 
             return intAuthorityId.ToArray();
         }
@@ -341,6 +340,7 @@ namespace JALVOLOR.COMM
             {
                 intAuthorityId.Add(Convert.ToDecimal(reader["POPEDOM_ITEM_ID"]));
             }
+            reader.Close();
 
             return intAuthorityId.ToArray();
         }

@@ -57,6 +57,10 @@ namespace JALVOLOR.COMM
                     reader.Dispose();
                 }
                 ErrorLog.AddErrorLog("22", e, this.GetType().FullName);
+                if (!isOutTrans)
+                {
+                    helper.Close();
+                }
                 return null;
             }
             if (reader.Read())

@@ -75,6 +75,10 @@ namespace JALVOLOR.COMM
                 // Marks the surrounding transaction as failed so the caller's commit becomes a
                 // rollback; the null return alone does not tell a transactional caller to stop.
                 base.FailTran();
+                if (!base.IsTran)
+                {
+                    helper.Close();
+                }
                 return null;
             }
             // No matching account yields null rather than an empty model, so callers must
@@ -161,17 +165,20 @@ namespace JALVOLOR.COMM
                 }
                 ErrorLog.AddErrorLog("23", e, "SystemUserDALMSSQL");
                 base.FailTran();
-                // Unlike SelectSystemUserById, this method closes the connection even inside a
-                // transaction, so it should not be called in the middle of a shared transaction
-                // that needs the connection afterwards.
-                helper.Close();
+                if (!IsTran)
+                {
+                    helper.Close();
+                }
                 return null;
             }
             if (!reader.Read())
             {
                 reader.Close();
                 reader.Dispose();
-                helper.Close();
+                if (!IsTran)
+                {
+                    helper.Close();
+                }
                 return null;
             }
             model.UserId = reader["USER_ID"].ToString();
@@ -211,7 +218,10 @@ namespace JALVOLOR.COMM
             model.HospitalId = reader["HOSPITAL_ID"].ToString();
             reader.Close();
             reader.Dispose();
-            helper.Close();
+            if (!IsTran)
+            {
+                helper.Close();
+            }
             return model;
         }
 
@@ -250,7 +260,10 @@ namespace JALVOLOR.COMM
                 }
                 ErrorLog.AddErrorLog("24", e, "SystemUserDALMSSQL");
                 base.FailTran();
-                helper.Close();
+                if (!IsTran)
+                {
+                    helper.Close();
+                }
                 return null;
             }
             while (dr.Read())
@@ -283,7 +296,10 @@ namespace JALVOLOR.COMM
             }
             dr.Close();
             dr.Dispose();
-            helper.Close();
+            if (!IsTran)
+            {
+                helper.Close();
+            }
             return retMe;
         }
 

@@ -153,7 +153,8 @@ namespace JALVOLOR.COMM
             }
             catch (Exception e)
             {
-                // On failure, user may already be partly filled. It is still returned as is.
+                // A partly filled user is not handed back.
+                user = null;
                 if (this.transfer != null)
                 {
                     this.transfer.LastOperationSuccess = false;
@@ -213,7 +214,15 @@ namespace JALVOLOR.COMM
             parameters[6].Value = user.FullCode;
             parameters[7].Value = user.UserClassId;
             parameters[8].Value = user.BlackPic;
+            if (user.BlackPic == null)
+            {
+                parameters[8].Value = System.DBNull.Value;
+            }
             parameters[9].Value = user.RedPic;
+            if (user.RedPic == null)
+            {
+                parameters[9].Value = System.DBNull.Value;
+            }
             parameters[10].Value = user.OrderNo;
             parameters[11].Value = user.HServicePersonalId;
             bool isSuccess = true;

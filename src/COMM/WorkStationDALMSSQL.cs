@@ -82,22 +82,28 @@ namespace JALVOLOR.COMM
             }
 
             //封装工作站
-            if (reader.Read())
+            try
             {
-                workStation = new WorkStation();
-                workStation.WorkstationId = Convert.ToInt32(reader["WORKSTATION_ID"]);
-                workStation.WorkstationName = reader["WORKSTATION_NAME"].ToString();
-                workStation.Ip = reader["IP"].ToString();
-                workStation.InputCode = reader["INPUT_CODE"].ToString();
-                workStation.FullCode = reader["FULL_CODE"].ToString();
-                workStation.OrderNo = Convert.ToInt32(reader["ORDER_NO"]);
-                workStation.IsInvalid = Convert.ToBoolean(reader["FLAG_INVALID"]);
+                if (reader.Read())
+                {
+                    workStation = new WorkStation();
+                    workStation.WorkstationId = Convert.ToInt32(reader["WORKSTATION_ID"]);
+                    workStation.WorkstationName = reader["WORKSTATION_NAME"].ToString();
+                    workStation.Ip = reader["IP"].ToString();
+                    workStation.InputCode = reader["INPUT_CODE"].ToString();
+                    workStation.FullCode = reader["FULL_CODE"].ToString();
+                    workStation.OrderNo = Convert.ToInt32(reader["ORDER_NO"]);
+                    workStation.IsInvalid = Convert.ToBoolean(reader["FLAG_INVALID"]);
+                }
             }
-            reader.Close();
-            reader.Dispose();
-            if (!isTran)
+            finally
             {
-                helper.Close();
+                reader.Close();
+                reader.Dispose();
+                if (!isTran)
+                {
+                    helper.Close();
+                }
             }
 
             return workStation;
@@ -133,22 +139,28 @@ namespace JALVOLOR.COMM
                 return null;
             }
             //封装工作站
-            if (reader.Read())
+            try
             {
-                workStation = new WorkStation();
-                workStation.WorkstationId = Convert.ToInt32(reader["WORKSTATION_ID"]);
-                workStation.WorkstationName = reader["WORKSTATION_NAME"].ToString();
-                workStation.Ip = reader["IP"].ToString();
-                workStation.InputCode = reader["INPUT_CODE"].ToString();
-                workStation.FullCode = reader["FULL_CODE"].ToString();
-                workStation.OrderNo = Convert.ToInt32(reader["ORDER_NO"]);
-                workStation.IsInvalid = Convert.ToBoolean(reader["FLAG_INVALID"]);
+                if (reader.Read())
+                {
+                    workStation = new WorkStation();
+                    workStation.WorkstationId = Convert.ToInt32(reader["WORKSTATION_ID"]);
+                    workStation.WorkstationName = reader["WORKSTATION_NAME"].ToString();
+                    workStation.Ip = reader["IP"].ToString();
+                    workStation.InputCode = reader["INPUT_CODE"].ToString();
+                    workStation.FullCode = reader["FULL_CODE"].ToString();
+                    workStation.OrderNo = Convert.ToInt32(reader["ORDER_NO"]);
+                    workStation.IsInvalid = Convert.ToBoolean(reader["FLAG_INVALID"]);
+                }
             }
-            reader.Close();
-            reader.Dispose();
-            if (!isTran)
+            finally
             {
-                helper.Close();
+                reader.Close();
+                reader.Dispose();
+                if (!isTran)
+                {
+                    helper.Close();
+                }
             }
 
             return workStation;
