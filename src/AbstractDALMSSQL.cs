@@ -122,6 +122,10 @@ namespace JALVOLOR
                     sqlReader.Close();
                     sqlReader.Dispose();
                 }
+                if (!a)
+                {
+                    sqlHelper.Close();
+                }
                 ErrorLog.AddErrorLog(errorId, e, this.GetType().FullName);
                 return null;
             }
@@ -151,9 +155,14 @@ namespace JALVOLOR
                 ErrorLog.AddErrorLog(errorId, e, this.GetType().FullName);
                 return null;
             }
-           
+            finally
+            {
+                if (!a)
+                {
+                    sqlHelper.Close();
+                }
+            }
 
-            // The helper is not closed here even when no transfer is in use.
             return ds;
         }
 

@@ -104,10 +104,10 @@ namespace JALVOLOR
             // Every failure, a type missing from the store included, is swallowed, so callers must
             // check the result for null.
             object ioResoult = null;//缓存返回结果，设置为空，当异常时返回NULL
-            if (isSynchronized)
+            // Enter and Exit are both keyed on the flag as it was read here.
+            bool locked = isSynchronized;
+            if (locked)
             {
-                // Enter and Exit are both keyed on the same flag; if it changes between them, the
-                // lock can be left held or released without being taken.
                 System.Threading.Monitor.Enter(thisLock);
             }
             try
@@ -130,7 +130,7 @@ namespace JALVOLOR
             }
             finally
             {
-                if (isSynchronized)
+                if (locked)
                 {
                     System.Threading.Monitor.Exit(thisLock);
                 }
@@ -148,7 +148,8 @@ namespace JALVOLOR
         public T GetClass<T>(ITransfer transfer)
         {
             IDAL ioResoult = null;//缓存返回结果，设置为空，当异常时返回NULL
-            if (isSynchronized)
+            bool locked = isSynchronized;
+            if (locked)
             {
                 System.Threading.Monitor.Enter(thisLock);
             }
@@ -180,7 +181,7 @@ namespace JALVOLOR
             }
             finally
             {
-                if (isSynchronized)
+                if (locked)
                 {
                     System.Threading.Monitor.Exit(thisLock);
                 }

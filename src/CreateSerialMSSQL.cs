@@ -54,8 +54,6 @@ namespace JALVOLOR
             {
                 if (!isOnTran)
                 {
-                    // Once set, the flag stays true for this instance, so later calls without the
-                    // marker still skip BeginTran and Commit.
                     isOnTran = true;
                 }
                 
@@ -64,6 +62,7 @@ namespace JALVOLOR
             else
             {
                 helper = new MSSQLHelper(PubConstant.ZYHISConnStr); //新事务
+                isOnTran = false;
                 
             }
 

@@ -12,6 +12,7 @@ namespace JALVOLOR
     {
         private static IDictionary<int,string> patStatus;
         private static IDictionary<int,string> patCondition;
+        private static readonly object fillLock = new object();
 
         public static IDictionary<int,string> PatStatus
         {
@@ -19,10 +20,13 @@ namespace JALVOLOR
             {
                 // The map is filled on first read, and the same instance is returned afterward.
                 // Any change a caller makes is therefore seen by every later reader.
-                if (patStatus == null)
+                lock (fillLock)
                 {
-                    patStatus = new Dictionary<int, string>();
-                    SetPatStatus();
+                    if (patStatus == null)
+                    {
+                        patStatus = new Dictionary<int, string>();
+                        SetPatStatus();
+                    }
                 }
                 return patStatus; 
             }
@@ -32,10 +36,13 @@ namespace JALVOLOR
         {
             get
             {
-                if (patCondition == null)
+                lock (fillLock)
                 {
-                    patCondition = new Dictionary<int, string>();
-                    SetPatCondation();
+                    if (patCondition == null)
+                    {
+                        patCondition = new Dictionary<int, string>();
+                        SetPatCondation();
+                    }
                 }
                 return InTypeTextGet.patCondition;
 

@@ -74,6 +74,11 @@ namespace JALVOLOR.Tests
             Exec("INSERT INTO [HR].[DICT].[BASEVALUES_VALUES] (BV_ID, BV_VALUES, PARENT_ID) VALUES (101, '男', 'P1'), (100, '根值', 'P0')");
             Assert.Equal("男", dal.SelelctMenuTree("P1").Tables[0].Rows.Cast<DataRow>().Single()["BV_VALUES"]);
             Assert.Equal(2, dal.SelectAllMenu().Tables[0].Rows.Count);
+
+            Transfer transfer = new Transfer();
+            Assert.False(Factory.GetDALInstance<INewMenuDAL>(transfer).UpdateMenu(new BaseValueModel { BvId = 101 }));
+            Assert.False(transfer.LastOperationSuccess);
+            transfer.End(false);
         }
     }
 

@@ -25,7 +25,10 @@ namespace JALVOLOR.Tests
         {
             decimal before = Convert.ToDecimal(Scalar("SELECT SID FROM [HEALTH].[CONFIG].[SERIALS] WHERE USEAGE = 'ADDRESS_ID'"));
             Transfer transfer = new Transfer();
-            Assert.Equal(before + 1, Factory.GetDALInstance<ICreateSerial>(transfer).GetNewSerial("ADDRESS_ID", "同步事务"));
+            ICreateSerial serial = Factory.GetDALInstance<ICreateSerial>(transfer);
+            Assert.Equal(before + 1, serial.GetNewSerial("ADDRESS_ID", "同步事务"));
+            Assert.Throws<Exception>(() => serial.GetNewSerial("NO_SUCH_KEY"));
+            Assert.True(transfer.LastOperationSuccess);
             transfer.End(false);
             Assert.Equal(before, Convert.ToDecimal(Scalar("SELECT SID FROM [HEALTH].[CONFIG].[SERIALS] WHERE USEAGE = 'ADDRESS_ID'")));
         }

@@ -102,13 +102,18 @@ namespace JALVOLOR.COMM
                 sbrHtml.Append("</TD></TR></TBODY></TABLE>");
                 return sbrHtml.ToString();
             }
-            catch
+            catch (Exception e)
             {
+                ErrorLog.AddErrorLog("", e, "");
+                base.FailTran();
                 return "";
             }
             finally
             {
-                helper.Close();
+                if (!this._trans)
+                {
+                    helper.Close();
+                }
             }
         }
 
@@ -123,7 +128,7 @@ namespace JALVOLOR.COMM
 
             MSSQLHelper helper = this.getHelper();
             StringBuilder sbrHtml = new StringBuilder();
-            sbrHtml.Append("<ul class=\"subMenuSelect{\">");
+            sbrHtml.Append("<ul class=\"subMenuSelect\">");
             SqlParameter[] parameters = { new SqlParameter("@MenuId", SqlDbType.Decimal, 9), new SqlParameter("@RoleId", SqlDbType.Int),
                                           new SqlParameter("@SysId", SqlDbType.Decimal, 7) };
 
@@ -145,13 +150,18 @@ namespace JALVOLOR.COMM
                 sbrHtml.Append("</ul>");
                 return sbrHtml.ToString();
             }
-            catch
+            catch (Exception e)
             {
+                ErrorLog.AddErrorLog("", e, "");
+                base.FailTran();
                 return "";
             }
             finally
             {
-                helper.Close();
+                if (!this._trans)
+                {
+                    helper.Close();
+                }
             }
         }
 

@@ -126,7 +126,7 @@ namespace JALVOLOR.Menu
         {
             StringBuilder strSql = new StringBuilder();
             // TOP 1 makes the result at most one row, even if BV_ID were repeated.
-            strSql.Append("SELECT  TOP 1 BV_ID,BV_CODE,BV_NAME,FULL_CODE,BV_CLASS,ORDER_NO,IS_DEFAULT,FLAG_INVALID,ORGANIZATION_ID FROM [HR].[dbo].[BASEVALUE] ");
+            strSql.Append("SELECT  TOP 1 BV_ID,BV_CODE,BV_NAME,FULL_CODE,BV_CLASS,ORDER_NO,IS_DEFAULT,FLAG_INVALID,ORGANIZATION_ID FROM [HR].[DICT].[BASEVALUE] ");
             strSql.Append(" WHERE BV_ID=@BV_ID ");
             // The parameter is typed Decimal, so id must be a numeric string. Otherwise the call
             // fails and the method returns null.
@@ -146,11 +146,15 @@ namespace JALVOLOR.Menu
             catch (Exception ex)
             {
                 this.FailTran();
-                
+                ErrorLog.AddErrorLog("", ex, "");
                 if (dr != null && !dr.IsClosed)
                 {
                     dr.Close();
                     dr.Dispose();
+                }
+                if (!this.isTran)
+                {
+                    oh.Close();
                 }
                 return null;
             }
@@ -192,8 +196,8 @@ namespace JALVOLOR.Menu
             strSql.Append("[BV_ID],[BV_CODE],[BV_NAME],[FULL_CODE],[BV_CLASS],[ORDER_NO],[IS_DEFAULT],[FLAG_INVALID],[ORGANIZATION_ID]");
             strSql.Append(") VALUES (");
             // The new ID is one more than the current maximum: with a maximum of 120, the row gets
-            // 121. On an empty table MAX yields NULL, so the ID expression is NULL.
-            strSql.Append("(select (max(bv_id)+1) from DICT.BASEVALUE),@BV_CODE,@BV_NAME,@FULL_CODE,@BV_CLASS,@ORDER_NO,@IS_DEFAULT,@FLAG_INVALID,@ORGANIZATION_ID)");
+            // 121. On an empty table the first row gets 1.
+            strSql.Append("(select (isnull(max(bv_id),0)+1) from [HR].[DICT].[BASEVALUE]),@BV_CODE,@BV_NAME,@FULL_CODE,@BV_CLASS,@ORDER_NO,@IS_DEFAULT,@FLAG_INVALID,@ORGANIZATION_ID)");
             SqlParameter[] parameters = {					
 										new SqlParameter("@BV_ID", SqlDbType.Decimal),
 										new SqlParameter("@BV_CODE", SqlDbType.VarChar),
@@ -287,6 +291,8 @@ namespace JALVOLOR.Menu
             }
             catch (Exception ex)
             {
+                this.FailTran();
+                ErrorLog.AddErrorLog("", ex, "");
                 returnValue = false;
 
             }

@@ -37,7 +37,7 @@ namespace JALVOLOR.UserMange
 
         /// <summary>
         /// Returns every menu column for the page code; an exception from the query reaches the
-        /// caller, and the connection is then left open.
+        /// caller.
         /// </summary>
         public DataSet GetDsByPageCode(string pageCode)
         {
@@ -49,8 +49,14 @@ namespace JALVOLOR.UserMange
                                        };
             paras[0].Value = pageCode;
             helper.Open();
-            ds = helper.ExecSqlReDs(sqlStr, paras);
-            helper.Close();
+            try
+            {
+                ds = helper.ExecSqlReDs(sqlStr, paras);
+            }
+            finally
+            {
+                helper.Close();
+            }
 
             return ds;
         }
