@@ -190,11 +190,17 @@ namespace JALVOLOR.UserMange
             SqlDataAdapter da = new SqlDataAdapter(sql, conn);
             // Fill returns the rows with the connection already open, and the DataSet stays usable
             // after Dispose because its data is held in memory.
-            da.Fill(ds);
-            da.Dispose();
-            ds.Dispose();
-            conn.Close();
-            conn.Dispose();
+            try
+            {
+                da.Fill(ds);
+            }
+            finally
+            {
+                da.Dispose();
+                ds.Dispose();
+                conn.Close();
+                conn.Dispose();
+            }
             
             return ds;
         }
@@ -210,10 +216,16 @@ namespace JALVOLOR.UserMange
             SqlCommand rd = new SqlCommand(sql, conn);
             // The next order number is the row count plus one, e.g. 7 rows give 8; rows marked
             // invalid still count, since DeleteEntity never removes them.
-            currNo = int.Parse(rd.ExecuteScalar().ToString())+1;
-            rd.Dispose();
-            conn.Close();
-            conn.Dispose();
+            try
+            {
+                currNo = int.Parse(rd.ExecuteScalar().ToString())+1;
+            }
+            finally
+            {
+                rd.Dispose();
+                conn.Close();
+                conn.Dispose();
+            }
 
             return currNo;
         }
