@@ -38,6 +38,11 @@ namespace JALVOLOR.Tests
             Assert.True(dal.SelectOrganizationById(id).IsInvalid);
             Assert.Equal(0, dal.SelectOrganizationReDsByName(code).Tables[0].Rows.Count);
             Assert.DoesNotContain(dal.SelectOrganizationReDs().Tables[0].Rows.Cast<DataRow>(), r => (string)r["ORGANIZATION_ID"] == id);
+
+            Transfer transfer = new Transfer();
+            Assert.False(Factory.GetDALInstance<IOrganizationDAL>(transfer).DeleteOrganizationMain(""));
+            Assert.False(transfer.LastOperationSuccess);
+            transfer.End(false);
         }
     }
 
@@ -64,6 +69,11 @@ namespace JALVOLOR.Tests
             Assert.True(dal.SelectOrganizationTypeById(id).IsInvalid);
             Assert.Equal(0, dal.SelectOrganizationReDsByCode(code).Tables[0].Rows.Count);
             Assert.DoesNotContain(dal.SelectOrganizationReDs().Tables[0].Rows.Cast<DataRow>(), r => (string)r["ORGANIZATIONTYPE_ID"] == id);
+
+            Transfer transfer = new Transfer();
+            Assert.False(Factory.GetDALInstance<IOrganizationTypeDAL>(transfer).DeleteOrganizationTypeMain(""));
+            Assert.False(transfer.LastOperationSuccess);
+            transfer.End(false);
         }
     }
 
@@ -90,6 +100,11 @@ namespace JALVOLOR.Tests
             Assert.True(dal.DeleteHServicePersonalMain(id));
             Assert.True(dal.SelectHServicePersonalById(id).IsInvalid);
             Assert.Equal(0, dal.SelectHServicePersonalByInputCode("QYS" + code).Tables[0].Rows.Count);
+
+            Transfer transfer = new Transfer();
+            Assert.False(Factory.GetDALInstance<IHServicePersonalDAL>(transfer).DeleteHServicePersonalMain(null));
+            Assert.False(transfer.LastOperationSuccess);
+            transfer.End(false);
         }
     }
 

@@ -312,9 +312,18 @@ namespace JALVOLOR.BASE
                 // an exception gives false.
                 helper.ExecSqlReInt(sql, p);
             }
-            catch
+            catch (Exception ex)
             {
+                ErrorLog.AddErrorLog("", ex, "");
+                base.FailTran();
                 flag = false;
+            }
+            finally
+            {
+                if (this.IsOpenTran == false)
+                {
+                    helper.Close();
+                }
             }
             return flag;
         }

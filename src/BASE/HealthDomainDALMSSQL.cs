@@ -60,6 +60,10 @@ namespace JALVOLOR.BASE
                 // the caller then sees null and not an exception.
                 this.FailTran();
                 ErrorLog.AddErrorLog("", e1, "");
+                if (!this.isUsedTran)
+                {
+                    helper.Close();
+                }
                 return null;
             }
             // Inside a shared transaction the connection belongs to the transaction owner, so it
@@ -215,6 +219,10 @@ namespace JALVOLOR.BASE
             {
                 this.FailTran();
                 ErrorLog.AddErrorLog("", e1, "");
+                if (!this.isUsedTran)
+                {
+                    helper.Close();
+                }
                 return 0;
             }
             if (!this.isUsedTran)

@@ -456,13 +456,21 @@ namespace JALVOLOR.BASE
             try
             {
                 // True only when at least one row changed, so a list of unknown ids returns false.
-                // This method does not call FailTran, log the error or close the helper.
                 ret = helper.ExecSqlReInt(strSql, idParameters.ToArray()) > 0;
             }
-            catch
+            catch (Exception e)
             {
+                ErrorLog.AddErrorLog("", e, "");
+                FailTran();
                 isSuccess = false;
                 ret = isSuccess;
+            }
+            finally
+            {
+                if (!isInTran)
+                {
+                    helper.Close();
+                }
             }
             return ret;
         }

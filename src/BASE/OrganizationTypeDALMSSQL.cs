@@ -286,13 +286,20 @@ namespace JALVOLOR.BASE
             MSSQLHelper helper = getHelper();
             try
             {
-                // Any error turns into false, and unlike the other writers this path neither logs
-                // nor calls FailTran.
                 helper.ExecSqlReInt(deleteSql, paramList.ToArray());
             }
-            catch
+            catch (Exception ex)
             {
+                ErrorLog.AddErrorLog("", ex, "");
+                FailTran();
                 returnVal = false;
+            }
+            finally
+            {
+                if (!isOnTran)
+                {
+                    helper.Close();
+                }
             }
             return returnVal;
         }

@@ -104,6 +104,10 @@ namespace JALVOLOR.BrariBex
             strSql.Append(" WHERE SYS_ID IN (" + strIds + ") ");
 
             IList<SystemModel> systemModels = new List<SystemModel>();
+            if (sysIds.Count == 0)
+            {
+                return systemModels;
+            }
             MSSQLHelper helper = getHelper();
             SqlDataReader reader = null;
             try

@@ -113,6 +113,10 @@ namespace JALVOLOR.DICT
                     reader.Dispose();
                 }
                 ErrorLog.AddErrorLog("", ex, "");
+                if (!this.isTran)
+                {
+                    helper.Close();
+                }
                 return null;
             }
             if (reader.Read())

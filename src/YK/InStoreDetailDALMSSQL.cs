@@ -80,6 +80,10 @@ namespace JALVOLOR.YK
                 // Marks the shared transaction as failed before returning null, so the caller must
                 // check for null rather than expect an empty DataSet.
                 FailTran();
+                if (!IsTransferAssigned)
+                {
+                    helper.Close();
+                }
                 return null;
             }
             // A connection owned by a transfer stays open for later steps; only a standalone call
@@ -122,13 +126,16 @@ namespace JALVOLOR.YK
             }
             catch (Exception)
             {
-                // The reader is closed only if one was returned before the throw; the helper
-                // connection is not closed on this path.
+                // The reader is closed only if one was returned before the throw.
                 FailTran();
                 if (sdr != null && !sdr.IsClosed)
                 {
                     sdr.Close();
                     sdr.Dispose();
+                }
+                if (!IsTransferAssigned)
+                {
+                    helper.Close();
                 }
                 return null;
             }

@@ -226,6 +226,11 @@ namespace SqlServer
             for (int i = 0; i < tokens.Count; i++)
             {
                 int open = Next(tokens, i);
+                // SQLite takes an empty IN list; SQL Server refuses it.
+                if (tokens[i].Is("IN") && open < tokens.Count && tokens[open].IsOp("(") && Next(tokens, open) < tokens.Count && tokens[Next(tokens, open)].IsOp(")"))
+                {
+                    throw new InvalidOperationException("Incorrect syntax near ')'.");
+                }
                 if (tokens[i].Is("WITH") && open < tokens.Count && tokens[open].IsOp("("))
                 {
                     int hint = Next(tokens, open);
