@@ -22,25 +22,11 @@ namespace JALVOLOR
         /// True only when a non-null transfer was supplied; it decides whether methods reuse the
         /// transfer's helper and whether they leave its connection open.
         /// </summary>
-        protected bool a = false;
-
-        // The subclasses read the flag `a` under these names.
-        protected bool isOnTran { get { return a; } }
-        protected bool hasTran { get { return a; } }
-        protected bool IsTransferAssigned { get { return a; } }
-        protected bool _trans { get { return a; } }
-        protected bool isTran { get { return a; } set { a = value; } }
-        protected bool IsOpenTran { get { return a; } }
-        protected bool isUsedTran { get { return a; } }
-        protected bool isInTran { get { return a; } }
-        protected bool isHaveTrans { get { return a; } }
-        protected bool isOutTrans { get { return a; } }
-        protected bool IsTran { get { return a; } }
-        protected bool IsInTransaction() { return a; }
+        protected bool isTran = false;
 
         protected HISDataObj hisDataObj = null;
 
-        protected bool isCound { get { return PubConstant.IsCloud; } }
+        protected bool isCloud { get { return PubConstant.IsCloud; } }
 
         protected AbstractDALMSSQL()
         { }
@@ -49,7 +35,7 @@ namespace JALVOLOR
         {
             if (transfer != null)
             {
-                a = true;
+                isTran = true;
                 this.transfer = transfer;
             }
         }
@@ -75,7 +61,7 @@ namespace JALVOLOR
             MSSQLHelper sqlHelper;
             // Inside a transfer the helper is shared and keyed by connection string; outside one,
             // every call gets a fresh helper that the caller must close.
-            if (a)
+            if (isTran)
             {
                 sqlHelper = transfer.GetWithAddHelper<MSSQLHelper>(PubConstant.ZYHISConnStr);
             }
@@ -122,7 +108,7 @@ namespace JALVOLOR
                     sqlReader.Close();
                     sqlReader.Dispose();
                 }
-                if (!a)
+                if (!isTran)
                 {
                     sqlHelper.Close();
                 }
@@ -157,7 +143,7 @@ namespace JALVOLOR
             }
             finally
             {
-                if (!a)
+                if (!isTran)
                 {
                     sqlHelper.Close();
                 }
@@ -190,7 +176,7 @@ namespace JALVOLOR
             {
                 // A shared transfer helper must stay open for the later statements, so only a
                 // non-transactional helper is closed.
-                if (!a)
+                if (!isTran)
                 {
                     sqlHelper.Close();
                 }
@@ -230,7 +216,7 @@ namespace JALVOLOR
             }
             finally
             {
-                if (!a)
+                if (!isTran)
                 {
                     sqlHelper.Close();
                 }

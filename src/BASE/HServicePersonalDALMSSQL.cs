@@ -107,7 +107,7 @@ namespace JALVOLOR.BASE
             {
                 // The connection stays open while a transaction is open, because it belongs to
                 // whoever started the transaction. It is closed here only for stand-alone calls.
-                if (this.IsOpenTran == false)
+                if (this.isTran == false)
                 {
                     helper.Close();
                 }
@@ -180,7 +180,7 @@ namespace JALVOLOR.BASE
             reader.Dispose();
             // This closes the connection the same way as in the insert: only when no transaction
             // is open.
-            if (this.IsOpenTran == false)
+            if (this.isTran == false)
             {
                 helper.Close();
             }
@@ -285,7 +285,7 @@ namespace JALVOLOR.BASE
             }
             finally
             {
-                if (this.IsOpenTran == false)
+                if (this.isTran == false)
                 {
                     helper.Close();
                 }
@@ -320,7 +320,7 @@ namespace JALVOLOR.BASE
             }
             finally
             {
-                if (this.IsOpenTran == false)
+                if (this.isTran == false)
                 {
                     helper.Close();
                 }

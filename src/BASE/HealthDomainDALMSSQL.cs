@@ -60,7 +60,7 @@ namespace JALVOLOR.BASE
                 // the caller then sees null and not an exception.
                 this.FailTran();
                 ErrorLog.AddErrorLog("", e1, "");
-                if (!this.isUsedTran)
+                if (!this.isTran)
                 {
                     helper.Close();
                 }
@@ -68,7 +68,7 @@ namespace JALVOLOR.BASE
             }
             // Inside a shared transaction the connection belongs to the transaction owner, so it
             // is closed only when no transaction is in use.
-            if (!this.isUsedTran )
+            if (!this.isTran )
             {
                 helper.Close();                       
             }
@@ -96,7 +96,7 @@ namespace JALVOLOR.BASE
                 ErrorLog.AddErrorLog("", e1, "");
                 return null;
             }
-            if (!this.isUsedTran)
+            if (!this.isTran)
             {
                 helper.Close();
             }
@@ -137,7 +137,7 @@ namespace JALVOLOR.BASE
                 ErrorLog.AddErrorLog("", e1, "");
                 return "";
             }
-            if (!this.isUsedTran)
+            if (!this.isTran)
             {
                 helper.Close();
             }
@@ -164,7 +164,7 @@ namespace JALVOLOR.BASE
                 ErrorLog.AddErrorLog("", e1, "");
                 return null;
             }
-            if (!this.isUsedTran)
+            if (!this.isTran)
             {
                 helper.Close();
             }
@@ -219,13 +219,13 @@ namespace JALVOLOR.BASE
             {
                 this.FailTran();
                 ErrorLog.AddErrorLog("", e1, "");
-                if (!this.isUsedTran)
+                if (!this.isTran)
                 {
                     helper.Close();
                 }
                 return 0;
             }
-            if (!this.isUsedTran)
+            if (!this.isTran)
             {
                 helper.Close();
             }

@@ -10,7 +10,7 @@ namespace JALVOLOR.BASE
 {
     /// <summary>
     /// Data access for rows of [health].[base].[organization]. Each method gets its helper from
-    /// getHelper(), and closes it only when isInTran is false, so a caller's transaction keeps its
+    /// getHelper(), and closes it only when isTran is false, so a caller's transaction keeps its
     /// connection across calls.
     /// </summary>
     public class OrganizationDALMSSQL : AbstractDALMSSQL, IOrganizationDAL
@@ -121,7 +121,7 @@ namespace JALVOLOR.BASE
             finally
             {
                 // Inside a transaction the connection is left open for the caller to finish.
-                if (!isInTran)
+                if (!isTran)
                 {
                     helper.Close();
                 }
@@ -279,7 +279,7 @@ namespace JALVOLOR.BASE
             // after reading.
             sr.Close();
             sr.Dispose();
-            if (!isInTran)
+            if (!isTran)
             {
                 helper.Close();
             }
@@ -411,7 +411,7 @@ namespace JALVOLOR.BASE
             }
             finally
             {
-                if (!isInTran)
+                if (!isTran)
                 {
                     helper.Close();
                 }
@@ -467,7 +467,7 @@ namespace JALVOLOR.BASE
             }
             finally
             {
-                if (!isInTran)
+                if (!isTran)
                 {
                     helper.Close();
                 }

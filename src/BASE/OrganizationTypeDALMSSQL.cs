@@ -103,7 +103,7 @@ namespace JALVOLOR.BASE
             {
                 // Inside a caller's transaction the connection stays open for later statements;
                 // the transaction owner closes it.
-                if (!isOnTran)
+                if (!isTran)
                 {
                     helper.Close();
                 }
@@ -167,7 +167,7 @@ namespace JALVOLOR.BASE
             // The reader is closed before the helper so the connection is free when it is closed
             // or reused in a transaction.
             dr.Close(); dr.Dispose();
-            if (!isOnTran)
+            if (!isTran)
             {
                 helper.Close();
             }
@@ -238,7 +238,7 @@ namespace JALVOLOR.BASE
             }
             finally
             {
-                if (!isOnTran)
+                if (!isTran)
                 {
                     helper.Close();
                 }
@@ -296,7 +296,7 @@ namespace JALVOLOR.BASE
             }
             finally
             {
-                if (!isOnTran)
+                if (!isTran)
                 {
                     helper.Close();
                 }

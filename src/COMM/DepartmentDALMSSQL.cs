@@ -106,7 +106,7 @@ namespace JALVOLOR.COMM
             {
                 // Inside a shared transaction the connection belongs to the transaction owner, so
                 // it is closed here only when no transaction is active.
-                if (!isHaveTrans)
+                if (!isTran)
                     helper.Close();
             }
             return result;
@@ -185,7 +185,7 @@ namespace JALVOLOR.COMM
                 {
                     dr.Close(); dr.Dispose();
                 }
-                if (!isHaveTrans)
+                if (!isTran)
                     helper.Close();
             }
             return dept;
@@ -228,7 +228,7 @@ namespace JALVOLOR.COMM
             }
             finally
             {
-                if (!isHaveTrans)
+                if (!isTran)
                 {
                     helper.Close();
                 }
@@ -326,7 +326,7 @@ namespace JALVOLOR.COMM
             }
             finally
             {
-                if (!isHaveTrans)
+                if (!isTran)
                     helper.Close();
             }
             return result;
@@ -485,7 +485,7 @@ namespace JALVOLOR.COMM
             }
             finally
             {
-                if (!isHaveTrans)
+                if (!isTran)
                 {
                     helper.Close();
                 }
@@ -527,7 +527,7 @@ namespace JALVOLOR.COMM
             }
             finally
             {
-                if (!isHaveTrans)
+                if (!isTran)
                 {
                     helper.Close();
                 }
@@ -655,7 +655,7 @@ namespace JALVOLOR.COMM
                 list.Add(dr[0].ToString(), dr[1].ToString());
             }
             dr.Close();
-            if (!isHaveTrans)
+            if (!isTran)
             {
                 helper.Close();
             }
@@ -696,7 +696,7 @@ namespace JALVOLOR.COMM
             finally
             {
                 dr.Close();
-                if (!isHaveTrans)
+                if (!isTran)
                 {
                     helper.Close();
                 }
@@ -722,9 +722,9 @@ namespace JALVOLOR.COMM
             // InputCode gives "%%", which matches every non-null code.
             param.Value="%"+model.InputCode+"%";
             list.Add(param);
-            // The hospital filter is appended only when the inherited isCound flag is set.
+            // The hospital filter is appended only when the inherited isCloud flag is set.
             // Otherwise departments of every hospital are returned.
-            if (isCound)
+            if (isCloud)
             {
                 sb.Append("AND [HOSPITAL_ID]=@HOSPITAL_ID ");
                 param = new SqlParameter("@HOSPITAL_ID", SqlDbType.VarChar);
@@ -747,7 +747,7 @@ namespace JALVOLOR.COMM
             }
             finally
             {
-                if (!isHaveTrans)
+                if (!isTran)
                 {
                     helper.Close();
                 }

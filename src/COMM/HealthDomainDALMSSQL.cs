@@ -58,7 +58,7 @@ namespace JALVOLOR.COMM
             }
             finally
             {
-                if (!this._trans)
+                if (!this.isTran)
                 {
                     helper.Close();
                 }
@@ -86,7 +86,7 @@ namespace JALVOLOR.COMM
             }
             finally
             {
-                if (!this._trans)
+                if (!this.isTran)
                 {
                     helper.Close();
                 }

@@ -96,7 +96,7 @@ namespace JALVOLOR.COMM
             }
             finally
             {
-                if (!this.IsInTransaction())
+                if (!this.isTran)
                 {
                     sqlHelper.Close();
                 }
@@ -162,7 +162,7 @@ namespace JALVOLOR.COMM
             }
             finally
             {
-                if (!this.IsInTransaction())
+                if (!this.isTran)
                 {
                     sqlHelper.Close();
                 }
@@ -199,7 +199,7 @@ namespace JALVOLOR.COMM
             }
             finally
             {
-                if (!this.IsInTransaction())
+                if (!this.isTran)
                 {
                     sqlHelper.Close();
                 }
@@ -292,7 +292,7 @@ namespace JALVOLOR.COMM
             {
                 dataReader.Close();
                 dataReader.Dispose();
-                if (!this.IsInTransaction())
+                if (!this.isTran)
                 {
                     sqlHelper.Close();
                 }
@@ -402,7 +402,7 @@ namespace JALVOLOR.COMM
             finally
             {
                 dataReader.Close();
-                if (!this.IsInTransaction())
+                if (!this.isTran)
                 {
                     sqlHelper.Close();
                 }

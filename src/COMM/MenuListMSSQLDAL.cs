@@ -56,7 +56,7 @@ namespace JALVOLOR.COMM
             }
             finally
             {
-                if (!this._trans)
+                if (!this.isTran)
                 {
                     helper.Close();
                 }
@@ -110,7 +110,7 @@ namespace JALVOLOR.COMM
             }
             finally
             {
-                if (!this._trans)
+                if (!this.isTran)
                 {
                     helper.Close();
                 }
@@ -158,7 +158,7 @@ namespace JALVOLOR.COMM
             }
             finally
             {
-                if (!this._trans)
+                if (!this.isTran)
                 {
                     helper.Close();
                 }

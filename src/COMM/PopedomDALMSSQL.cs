@@ -58,7 +58,7 @@ namespace JALVOLOR.COMM
                 sqlReader.Close();
                 sqlReader.Dispose();
                 // A connection owned by a transfer is left open for the rest of the transaction.
-                if(!a)
+                if(!isTran)
                 {
                    sqlHelper.Close();
                 }
@@ -135,7 +135,7 @@ namespace JALVOLOR.COMM
                 }
                 sqlReader.Close();
                 sqlReader.Dispose();
-                if (!a)
+                if (!isTran)
                 {
                     sqlHelper.Close();
                 }
@@ -209,7 +209,7 @@ namespace JALVOLOR.COMM
                 }
                 sqlReader.Close();
                 sqlReader.Dispose();
-                if (!a)
+                if (!isTran)
                 {
                     sqlHelper.Close();
                 }

@@ -57,7 +57,7 @@ namespace JALVOLOR.COMM
                     reader.Dispose();
                 }
                 ErrorLog.AddErrorLog("22", e, this.GetType().FullName);
-                if (!isOutTrans)
+                if (!isTran)
                 {
                     helper.Close();
                 }
@@ -76,7 +76,7 @@ namespace JALVOLOR.COMM
             reader.Close();
             reader.Dispose();
             // As in the other methods, an outer transaction keeps the connection open.
-            if (!isOutTrans)
+            if (!isTran)
             {
                 helper.Close();
             }
@@ -144,7 +144,7 @@ namespace JALVOLOR.COMM
             }
             finally
             {
-                if (!isOutTrans)
+                if (!isTran)
                 {
                     helper.Close();
                 }
@@ -191,7 +191,7 @@ namespace JALVOLOR.COMM
             }
             finally
             {
-                if (!isOutTrans)
+                if (!isTran)
                 {
                     helper.Close();
                 }

@@ -75,7 +75,7 @@ namespace JALVOLOR.COMM
                 // Marks the surrounding transaction as failed so the caller's commit becomes a
                 // rollback; the null return alone does not tell a transactional caller to stop.
                 base.FailTran();
-                if (!base.IsTran)
+                if (!base.isTran)
                 {
                     helper.Close();
                 }
@@ -90,7 +90,7 @@ namespace JALVOLOR.COMM
                 // Inside a shared transaction the connection belongs to the transfer, so it is
                 // left open here; closing it would cut off later statements of the same
                 // transaction.
-                if (!base.IsTran)
+                if (!base.isTran)
                 {
                     helper.Close();
                 }
@@ -124,7 +124,7 @@ namespace JALVOLOR.COMM
             model.HospitalId = reader["HOSPITAL_ID"].ToString();
             reader.Close();
             reader.Dispose();
-            if (!IsTran)
+            if (!isTran)
             {
                 helper.Close();
             }
@@ -165,7 +165,7 @@ namespace JALVOLOR.COMM
                 }
                 ErrorLog.AddErrorLog("23", e, "SystemUserDALMSSQL");
                 base.FailTran();
-                if (!IsTran)
+                if (!isTran)
                 {
                     helper.Close();
                 }
@@ -175,7 +175,7 @@ namespace JALVOLOR.COMM
             {
                 reader.Close();
                 reader.Dispose();
-                if (!IsTran)
+                if (!isTran)
                 {
                     helper.Close();
                 }
@@ -218,7 +218,7 @@ namespace JALVOLOR.COMM
             model.HospitalId = reader["HOSPITAL_ID"].ToString();
             reader.Close();
             reader.Dispose();
-            if (!IsTran)
+            if (!isTran)
             {
                 helper.Close();
             }
@@ -260,7 +260,7 @@ namespace JALVOLOR.COMM
                 }
                 ErrorLog.AddErrorLog("24", e, "SystemUserDALMSSQL");
                 base.FailTran();
-                if (!IsTran)
+                if (!isTran)
                 {
                     helper.Close();
                 }
@@ -296,7 +296,7 @@ namespace JALVOLOR.COMM
             }
             dr.Close();
             dr.Dispose();
-            if (!IsTran)
+            if (!isTran)
             {
                 helper.Close();
             }
@@ -404,7 +404,7 @@ namespace JALVOLOR.COMM
             {
                 // Only closes when not in a transaction, so a transactional caller can still
                 // commit or roll back on the same connection.
-                if (!base.IsTran)
+                if (!base.isTran)
                 {
                     helper.Close();
                 }
@@ -486,7 +486,7 @@ namespace JALVOLOR.COMM
             }
             finally
             {
-                if (!base.IsTran)
+                if (!base.isTran)
                 {
                     helper.Close();
                 }

@@ -75,7 +75,7 @@ namespace JALVOLOR.COMM
             }
             finally
             {
-                if (this.isOutTrans == false)
+                if (this.isTran == false)
                 {
                     helper.Close();
                 }
@@ -170,7 +170,7 @@ namespace JALVOLOR.COMM
             {
                 // The connection is closed only when this DAL owns it. Inside an outer transaction
                 // the transfer keeps it open for the next statements.
-                if (this.isOutTrans == false)
+                if (this.isTran == false)
                 {
                     helper.Close();
                 }
@@ -236,14 +236,14 @@ namespace JALVOLOR.COMM
                 ErrorLog.AddErrorLog("32", e, "UserDALMSSQL");
                 // The LastOperationSuccess flag is set only inside an outer transaction.
                 // Standalone callers learn of failure solely through the false return.
-                if (this.isOutTrans)
+                if (this.isTran)
                 {
                     this.transfer.LastOperationSuccess = false;
                 }
             }
             finally
             {
-                if (this.isOutTrans == false)
+                if (this.isTran == false)
                 {
                     helper.Close();
                 }
@@ -309,14 +309,14 @@ namespace JALVOLOR.COMM
             {
                 isSuccess = false;
                 ErrorLog.AddErrorLog("33", e, "UserDALMSSQL");
-                if (this.isOutTrans)
+                if (this.isTran)
                 {
                     this.transfer.LastOperationSuccess = false;
                 }
             }
             finally
             {
-                if (this.isOutTrans == false)
+                if (this.isTran == false)
                 {
                     helper.Close();
                 }
@@ -376,14 +376,14 @@ namespace JALVOLOR.COMM
                 // This shares log code "33" with UpdateUser, so the two cannot be told apart in
                 // the log.
                 ErrorLog.AddErrorLog("33", e, "UserDALMSSQL");
-                if (this.isOutTrans)
+                if (this.isTran)
                 {
                     this.transfer.LastOperationSuccess = false;
                 }
             }
             finally
             {
-                if (this.isOutTrans == false)
+                if (this.isTran == false)
                 {
                     helper.Close();
                 }

@@ -211,7 +211,7 @@ namespace JALVOLOR.DICT
 
             drResult.Close();
             drResult.Dispose();
-            if (!this._trans)
+            if (!this.isTran)
             {
                 helper.Close();
             }

@@ -18,7 +18,7 @@ namespace JALVOLOR.YK
     {
 
         /// <summary>
-        /// Creates an instance with no transfer; IsTransferAssigned then decides whether each
+        /// Creates an instance with no transfer; isTran then decides whether each
         /// method closes its own helper connection after use.
         /// </summary>
         public InStoreDetailDALMSSQL()
@@ -80,7 +80,7 @@ namespace JALVOLOR.YK
                 // Marks the shared transaction as failed before returning null, so the caller must
                 // check for null rather than expect an empty DataSet.
                 FailTran();
-                if (!IsTransferAssigned)
+                if (!isTran)
                 {
                     helper.Close();
                 }
@@ -88,7 +88,7 @@ namespace JALVOLOR.YK
             }
             // A connection owned by a transfer stays open for later steps; only a standalone call
             // closes it here.
-            if (!IsTransferAssigned)
+            if (!isTran)
             {
                 helper.Close();
             }
@@ -133,7 +133,7 @@ namespace JALVOLOR.YK
                     sdr.Close();
                     sdr.Dispose();
                 }
-                if (!IsTransferAssigned)
+                if (!isTran)
                 {
                     helper.Close();
                 }
@@ -184,7 +184,7 @@ namespace JALVOLOR.YK
             // the transfer.
             sdr.Close();
             sdr.Dispose();
-            if (!IsTransferAssigned)
+            if (!isTran)
             {
                 helper.Close();
             }
@@ -225,7 +225,7 @@ namespace JALVOLOR.YK
             {
                 // The finally block runs on success and failure alike, so a standalone connection
                 // is always closed before returning.
-                if (!IsTransferAssigned)
+                if (!isTran)
                 {
                     helper.Close();
                 }
@@ -259,7 +259,7 @@ namespace JALVOLOR.YK
             }
             finally
             {
-                if (!IsTransferAssigned)
+                if (!isTran)
                 {
                     helper.Close();
                 }
@@ -373,7 +373,7 @@ namespace JALVOLOR.YK
             }
             finally
             {
-                if (!IsTransferAssigned)
+                if (!isTran)
                 {
                     helper.Close();
                 }

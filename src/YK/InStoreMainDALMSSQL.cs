@@ -78,7 +78,7 @@ namespace JALVOLOR.YK
                 return null;
             }
             //如果该操作有事务依赖，则不关闭连接
-            if (!this.hasTran)
+            if (!this.isTran)
             {
                 // While a transaction owns the helper, the connection must stay open for the later
                 // steps. The transaction owner closes it, not this method.
@@ -171,7 +171,7 @@ namespace JALVOLOR.YK
             reader.Close();
             reader.Dispose();
             //如果该操作有事务依赖，则不关闭连接
-            if (!this.hasTran)
+            if (!this.isTran)
             {
                 helper.Close();
             }
@@ -212,7 +212,7 @@ namespace JALVOLOR.YK
             finally
             {
                 //如果该操作有事务依赖，则不关闭连接
-                if (!this.hasTran)
+                if (!this.isTran)
                 {
                     // The close sits in finally so it runs on both the success path and the
                     // failure path.
@@ -248,7 +248,7 @@ namespace JALVOLOR.YK
             }
             finally
             {
-                if (!this.hasTran)
+                if (!this.isTran)
                 {
                     helper.Close();
                 }
@@ -359,7 +359,7 @@ namespace JALVOLOR.YK
             finally
             {
                 //如果该操作有事务依赖，则不关闭连接
-                if (!this.hasTran)
+                if (!this.isTran)
                 {
                     helper.Close();
                 }
@@ -399,7 +399,7 @@ namespace JALVOLOR.YK
                 return null;
             }
             //如果该操作有事务依赖，则不关闭连接
-            if (!this.hasTran)
+            if (!this.isTran)
             {
                 helper.Close();
             }
@@ -444,7 +444,7 @@ namespace JALVOLOR.YK
                 return MED_ORG_CODE;
             }
             //如果该操作有事务依赖，则不关闭连接
-            if (!this.hasTran)
+            if (!this.isTran)
             {
                 helper.Close();
             }
@@ -484,7 +484,7 @@ namespace JALVOLOR.YK
                 return null;
             }
             //如果该操作有事务依赖，则不关闭连接
-            if (!this.hasTran)
+            if (!this.isTran)
             {
                 helper.Close();
             }
@@ -530,7 +530,7 @@ namespace JALVOLOR.YK
                 return null;
             }
             //如果该操作有事务依赖，则不关闭连接
-            if (!this.hasTran)
+            if (!this.isTran)
             {
                 helper.Close();
             }
