@@ -98,7 +98,7 @@ namespace JALVOLOR
                 // Returns null on error or when there are no rows, so callers cannot tell "empty"
                 // from "failed". An open reader is handed back without closing the helper, which
                 // leaves the caller responsible for it.
-                sqlReader = sqlHelper.ExecSqlReDr(strSql.ToString(), (IDataParameter[])sqlParameters);
+                sqlReader = sqlHelper.ExecSqlReDr(strSql, sqlParameters);
             }
             catch (Exception e)
             {
@@ -133,7 +133,7 @@ namespace JALVOLOR
             DataSet ds = null;
             try
             {
-                ds = sqlHelper.ExecSqlReDs(strSql, (IDataParameter[])sqlParameters);
+                ds = sqlHelper.ExecSqlReDs(strSql, sqlParameters);
             }
             catch (Exception e)
             {
@@ -163,7 +163,7 @@ namespace JALVOLOR
 
             try
             {               
-                sqlHelper.ExecSqlReInt(strSql.ToString(), (IDataParameter[])sqlParameters);
+                sqlHelper.ExecSqlReInt(strSql, sqlParameters);
                 
             }
             catch (Exception e)
@@ -205,7 +205,7 @@ namespace JALVOLOR
                 }
                 else
                 {
-                    sqlHelper.ExecSqlReInt(strSql.ToString(), (IDataParameter[])sqlParameters);
+                    sqlHelper.ExecSqlReInt(strSql, sqlParameters);
                 }
             }
             catch (Exception e)

@@ -186,7 +186,7 @@ namespace JALVOLOR
                     System.Threading.Monitor.Exit(thisLock);
                 }
             }
-            return (T)(object)ioResoult;//将克隆体转化为T类型的对象并返回
+            return (T)ioResoult;//将克隆体转化为T类型的对象并返回
         }
     }
 }

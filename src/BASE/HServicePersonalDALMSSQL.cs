@@ -475,7 +475,7 @@ namespace JALVOLOR.BASE
 									new SqlParameter("@INPUT_CODE",SqlDbType.VarChar)			};
             // A null organization becomes an empty string. It then matches only rows whose
             // ORGANIZATION_ID is empty, never all organizations.
-            param[0].Value = (object)OrganizationId ?? "";
+            param[0].Value = OrganizationId ?? "";
             param[1].Value = InputCode;
             ZYUtilTools.MSSQLHelper helper = getHelper();
             try

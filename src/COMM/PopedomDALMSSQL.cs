@@ -35,7 +35,7 @@ namespace JALVOLOR.COMM
             Popedom popedom = new Popedom();
             try
             {
-                sqlReader = sqlHelper.ExecSqlReDr(strSql.ToString(), (IDataParameter[])parameters);
+                sqlReader = sqlHelper.ExecSqlReDr(strSql.ToString(), parameters);
                 // If no row matches, a Popedom with default fields is returned rather than null.
                 // Null is returned only on error.
                 if (sqlReader.Read())
@@ -117,7 +117,7 @@ namespace JALVOLOR.COMM
 
             try
             {
-                sqlReader = sqlHelper.ExecSqlReDr(strSql.ToString(), (IDataParameter[])parameters);
+                sqlReader = sqlHelper.ExecSqlReDr(strSql.ToString(), parameters);
                 while (sqlReader.Read())
                 {
                     Popedom popedom = new Popedom();
@@ -193,7 +193,7 @@ namespace JALVOLOR.COMM
 
             try
             {
-                sqlReader = sqlHelper.ExecSqlReDr(strSql.ToString(), (IDataParameter[])parameters);
+                sqlReader = sqlHelper.ExecSqlReDr(strSql.ToString(), parameters);
                 while (sqlReader.Read())
                 {
                     Popedom popedom = new Popedom();

@@ -515,7 +515,7 @@ namespace JALVOLOR.COMM
                 new SqlParameter("@InputCode",SqlDbType.VarChar)
             };
             // A null code becomes an empty prefix, which matches every eligible doctor.
-            parameters[0].Value = (object)InputCode ?? "";
+            parameters[0].Value = InputCode ?? "";
             DataSet ret = null;
             MSSQLHelper helper = getHelper();
             try
@@ -572,7 +572,7 @@ namespace JALVOLOR.COMM
             SqlParameter[] parameters = { 
                 new SqlParameter("@InputCode",SqlDbType.VarChar)
             };
-            parameters[0].Value = (object)InputCode ?? "";
+            parameters[0].Value = InputCode ?? "";
             DataSet ret = null;
             MSSQLHelper helper = getHelper();
             try
@@ -610,8 +610,8 @@ namespace JALVOLOR.COMM
                 new SqlParameter("@inputCode",SqlDbType.VarChar),
                 new SqlParameter("@deptID",SqlDbType.VarChar)
             };
-            parameters[0].Value = (object)inputCode ?? "";
-            parameters[1].Value = (object)deptID ?? "";
+            parameters[0].Value = inputCode ?? "";
+            parameters[1].Value = deptID ?? "";
             DataSet ret = null;
             MSSQLHelper helper = getHelper();
             try
